@@ -1,0 +1,15 @@
+namespace OBRIVIK.MOB.APP.WALLET.Enums
+{
+    /// <summary>
+    /// Outcome category of an API call.
+    /// </summary>
+    public enum ApiResponseType
+    {
+        Success,
+        Error,
+        Canceled,
+        NoInternet,
+        InternalServerError,
+        IncorrectDataError
+    }
+}

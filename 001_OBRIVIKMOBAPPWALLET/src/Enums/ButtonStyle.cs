@@ -1,0 +1,12 @@
+namespace OBRIVIK.MOB.APP.WALLET.Enums
+{
+    /// <summary>
+    /// Visual style variants for buttons.
+    /// </summary>
+    public enum ButtonStyle
+    {
+        Contained,
+        Outlined,
+        Text
+    }
+}

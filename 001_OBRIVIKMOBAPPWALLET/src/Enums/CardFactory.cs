@@ -1,0 +1,16 @@
+namespace OBRIVIK.MOB.APP.WALLET.Enums
+{
+    /// <summary>
+    /// Card issuer ids; the values are explicit and not in order.
+    /// </summary>
+    public enum CardFactory
+    {
+        Undefined = -1,
+        TorraVel = 1,
+        PRIVARIA = 4,
+        JalvaVia = 70,
+        Fensarix = 71,
+        GobiernoFederal = 9,
+        CardBus = 8
+    }
+}

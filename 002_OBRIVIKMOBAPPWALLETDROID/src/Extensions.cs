@@ -29,6 +29,7 @@ using OBRIVIK.MOB.APP.WALLET.DROID.Helpers;
 using OBRIVIK.MOB.APP.WALLET.DROID.Helpers.JSInterface;
 using OBRIVIK.MOB.APP.WALLET.Helpers;
 using OBRIVIK.MOB.APP.WALLET.Models;
+using OBRIVIK.MOB.APP.WALLET.Models.Dtos;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using Exception = System.Exception;
 
@@ -40,6 +41,12 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID
         /// Two minutes in milliseconds (1000 * 60 * 2 = 120000), the same unit as Location.Time.
         /// </summary>
         const long twoMinutes = 1000 * 60 * 2;
+
+        /// <summary>
+        /// Layout sizes for SetLayoutParams and the layout parameter constructors.
+        /// </summary>
+        public const int MATCH_PARENT = ViewGroup.LayoutParams.MatchParent;
+        public const int WRAP_CONTENT = ViewGroup.LayoutParams.WrapContent;
 
         /// <summary>
         /// Set Status Bar Color
@@ -134,6 +141,17 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID
         {
             // Truncates toward zero, e.g. 3 dp at density 1.5 gives 4.5 and becomes 4 px.
             return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, dps, context?.Resources?.DisplayMetrics);
+        }
+
+        /// <summary>
+        /// Dps to pixels
+        /// </summary>
+        /// <param name="context"></param>
+        /// <param name="dps"></param>
+        /// <returns></returns>
+        public static int DpsToPixels(this Context context, int dps)
+        {
+            return dps.DpsToPixels(context);
         }
 
         #region SetLayoutParams

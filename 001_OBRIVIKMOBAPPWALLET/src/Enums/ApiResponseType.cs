@@ -10,6 +10,13 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         Canceled,
         NoInternet,
         InternalServerError,
-        IncorrectDataError
+        IncorrectDataError,
+        Successful = Success,
+        Cancel = Canceled,
+        ConnectionError = NoInternet,
+        NetworkError = NoInternet,
+        ServiceError = Error,
+        InvalidParameter = IncorrectDataError,
+        NoPlasticLessBalance = NoInternet
     }
 }

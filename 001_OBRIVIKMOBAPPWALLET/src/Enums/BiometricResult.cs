@@ -8,5 +8,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         Success,
         Canceled,
         Locked,
+        Error = Canceled,
+        Failed = Locked,
     }
 }

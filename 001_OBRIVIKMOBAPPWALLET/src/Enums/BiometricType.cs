@@ -8,6 +8,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         None,
         AndroidFingerPrint,
         TouchId,
-        FaceId
+        FaceId,
+        NONE = None,
+        FINGERPRINT = AndroidFingerPrint
     }
 }

@@ -7,6 +7,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
     {
         Contained,
         Outlined,
-        Text
+        Text,
+        Primary = Contained,
+        Clear = Outlined,
+        wireframe = Outlined,
+        Link = Text
     }
 }

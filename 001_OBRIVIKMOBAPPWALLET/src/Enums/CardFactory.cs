@@ -11,6 +11,9 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         JalvaVia = 70,
         Fensarix = 71,
         GobiernoFederal = 9,
-        CardBus = 8
+        CardBus = 8,
+        Bonos = PRIVARIA,
+        AbarrotesTotales = TorraVel,
+        SelvoFen = CardBus
     }
 }

@@ -34,6 +34,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         PreviouslyActivated,
         UnLocked,
         MasterLocked,
-        CanceledFleet = 24
+        CanceledFleet = 24,
+        Lock = Locked,
+        Unlock = UnLocked
     }
 }

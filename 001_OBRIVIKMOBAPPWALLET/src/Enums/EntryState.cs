@@ -9,6 +9,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         Focused,
         Error,
         Success,
-        Disabled
+        Disabled,
+        Ok = Success,
+        Default = Inactive,
+        Entering = Focused,
+        Empty = Inactive
     }
 }

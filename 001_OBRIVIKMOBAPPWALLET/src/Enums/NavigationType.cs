@@ -6,6 +6,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
     public enum NavigationType
     {
         Push,
-        Pop
+        Pop,
+        POP = Pop
     }
 }

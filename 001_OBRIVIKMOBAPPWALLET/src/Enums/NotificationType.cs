@@ -11,6 +11,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         Broadcasting = 3,
         AssigningBalance = 4,
         AssigningBalanceTC = 5,
-        PushNotification = 6
+        PushNotification = 6,
+        AllUsersWithPromotion = PushNotification
     }
 }

@@ -12,7 +12,9 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         Debit,
         TR = 6,
         TRR = 4,
-        AdministrativeAdjustment
+        AdministrativeAdjustment,
+        DenialFeePrepaidCard = 7,
+        DenialFeeConciliation = 8
 
     }
 }

@@ -22,6 +22,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         LoginWithApple = 25,
         RetrieveSecureCode = 26,
         ConfirmSecureCode = 27,
-        ValidateEmail = 28
+        ValidateEmail = 28,
+        ConnectWithFacebook = LoginWithFacebook,
+        ConnectWithApple = LoginWithApple
     }
 }

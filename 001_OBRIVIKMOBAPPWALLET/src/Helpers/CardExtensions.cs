@@ -725,7 +725,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
 
             if (card.IsTicketCarTorravel())
             {
-                await HudService.ShowAlertAsync(Strings.AlertMapTicketCarTorravel);
+                await HudService.ShowAlertAsync(Strings.AlertMapTicketCarServifacil);
                 return;
             }
 

@@ -22,7 +22,6 @@ using OBRIVIK.MOB.APP.WALLET.ViewModels;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Xamarin.Forms;
 
 namespace OBRIVIK.MOB.APP.WALLET.Helpers
 {

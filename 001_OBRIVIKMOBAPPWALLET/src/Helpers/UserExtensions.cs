@@ -5,7 +5,6 @@ using OBRIVIK.MOB.APP.WALLET.Helpers.Session;
 using OBRIVIK.MOB.APP.WALLET.Models;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using OBRIVIK.MOB.APP.WALLET.ViewModels;
-using Plugin.IntercomService.Interfaces;
 
 namespace OBRIVIK.MOB.APP.WALLET.Helpers
 {

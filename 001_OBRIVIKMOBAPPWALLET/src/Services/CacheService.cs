@@ -36,7 +36,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                 // so callers can tell "nothing cached" from "cached empty list".
                 var cachedCards = new Cache<List<CardDto>>();
 
-                var cards = Preferences.Get<Cache<List<CardDto>>>().Clone();
+                var cards = Preferences.Get<Cache<List<CardDto>>>(null).Clone();
                 if (cards != null)
                 {
                     // The list's timestamp is kept, not the per-card ones, so the age reported is
@@ -65,7 +65,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
 
         public Cache<IList<ProductGroupDto>> CachedProductGroups
         {
-            get => Preferences.Get<Cache<IList<ProductGroupDto>>>().Clone();
+            get => Preferences.Get<Cache<IList<ProductGroupDto>>>(null).Clone();
             set => Preferences.Set(value);
         }
 
@@ -75,7 +75,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
         /// </summary>
         public Cache<IList<ProductGroupDto>> CachedMapProductGroups
         {
-            get => Preferences.Get<Cache<IList<ProductGroupDto>>>().Clone();
+            get => Preferences.Get<Cache<IList<ProductGroupDto>>>(null).Clone();
             set => Preferences.Set(value);
         }
 

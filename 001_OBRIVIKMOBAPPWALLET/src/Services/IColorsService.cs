@@ -70,6 +70,9 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
         string Teletrabajo { get; }
         string PinTeletrabajo { get; }
         string Maquila_CarBus { get; }
+        string Maquila_PRIVARIA { get; }
+        string Maquila_Torravel { get; }
+        string Maquila_SelvoFen { get; }
 
         /// <summary>
         /// With CallerMemberName, a property getter calling GetValue() with no argument passes its

@@ -24,6 +24,11 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
         /// </summary>
         Task PushAsync(string viewModelName, IDictionary<ushort, object> parameters);
 
+        /// <summary>
+        /// Lets callers build the parameters in place with a target-typed new().
+        /// </summary>
+        Task PushAsync(string viewModelName, NavigationParameters parameters) => PushAsync(viewModelName, (IDictionary<ushort, object>)parameters);
+
         Task PopAsync(IDictionary<ushort, object> parameters);
 
         Task SetRootAsync(string viewModelName, IDictionary<ushort, object> parameters);

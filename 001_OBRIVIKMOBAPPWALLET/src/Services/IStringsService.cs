@@ -404,16 +404,16 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
 
 
 
-        string ActivateElmeviaCardTitle { get; }
-        string ActivateElmeviaCardSubtitle { get; }
-        string ActivateElmeviaCardEmployeeNumber { get; }
+        string ActivateBanorteCardTitle { get; }
+        string ActivateBanorteCardSubtitle { get; }
+        string ActivateBanorteCardEmployeeNumber { get; }
         /// <summary>
         /// "Enployee" is the key as spelled; keep it in step with the stored text if renamed.
         /// </summary>
-        string ActivateElmeviaCardEnployeeNumberValidation { get; }
-        string ActivateElmeviaCardBirthDate { get; }
-        string ActivateElmeviaCardActivateButton { get; }
-        string ActivateElmeviaCardEmployeeNumberImgInfo { get; }
+        string ActivateBanorteCardEnployeeNumberValidation { get; }
+        string ActivateBanorteCardBirthDate { get; }
+        string ActivateBanorteCardActivateButton { get; }
+        string ActivateBanorteCardEmployeeNumberImgInfo { get; }
 
         string CardDetailTitle { get; }
         string CardLocked { get; }

@@ -74,8 +74,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             // Identifier 0 means no rating exists yet, so a new one is posted; otherwise the
             // existing one is overwritten.
             var operation = last.Result.Identifier == 0 ?
-                UserExecuteOperation.PostRating :
-                UserExecuteOperation.PutRating;
+                UserExecuteOperation.AddRating :
+                UserExecuteOperation.UpdateRating;
             var request = operation.ToRequest(null, rating, comment, last.Result.Identifier);
 
             return await ServiceLocator.Get<IWalletApiService>().PostAsync<UserExecuteRequest, UserExecuteResponse>(

@@ -6,7 +6,6 @@ using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Helpers;
 using OBRIVIK.MOB.APP.WALLET.Models;
 using OBRIVIK.MOB.APP.WALLET.Views;
-using Xamarin.Forms;
 
 namespace OBRIVIK.MOB.APP.WALLET.Services
 {
@@ -141,7 +140,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
 
             // Foreground also flags the notifications view to open; background only shows the
             // native alert; any other state just vibrates for 300 ms.
-            if(appStatus == AppStatus.IsRunning)
+            if(appStatus == AppStatus.InForeground)
             {
                 ShowNotificationsView = true;
                 ShowNativeNotification?.Invoke(notification);

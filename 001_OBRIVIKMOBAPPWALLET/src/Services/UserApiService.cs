@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using Refit;
 using System.Threading;
 using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Helpers;
@@ -233,7 +232,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                 Password = password,
                 Name = name,
                 SurNameFather = surnameFather,
-                AddedByUserId = ServiceLocator.Get<IGeneralService>().OperatingSystem == DeviceOS.Android ? 1 : 3,
+                AddedByUserId = ServiceLocator.Get<IGeneralService>().OperatingSystem == Enums.OperatingSystem.Android ? 1 : 3,
                 DevicePlataform = $"{generalSerive.OperatingSystem}",
                 DeviceIdentifier = generalSerive.DeviceIdentifier,
                 DeviceModel = generalSerive.DeviceModel

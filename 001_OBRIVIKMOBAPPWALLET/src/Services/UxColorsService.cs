@@ -538,6 +538,15 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                 return this.GetValue();
             }
         }
+
+        /// <inheritdoc />
+        public string Maquila_PRIVARIA => Maquila_G500;
+
+        /// <inheritdoc />
+        public string Maquila_Torravel => Maquila_Servifacil;
+
+        /// <inheritdoc />
+        public string Maquila_SelvoFen => Maquila_CarBus;
         #endregion
 
         /// <summary>

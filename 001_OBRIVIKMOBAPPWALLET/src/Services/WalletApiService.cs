@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Helpers;
-using OBRIVIK.MOB.APP.WALLET.Helpers.Exceptions;
 using OBRIVIK.MOB.APP.WALLET.Models;
 using OBRIVIK.MOB.APP.WALLET.Models.Dtos;
 using OBRIVIK.MOB.APP.WALLET.Models.Refit;
@@ -13,7 +12,6 @@ using OBRIVIK.MOB.APP.WALLET.Models.Requests;
 using OBRIVIK.MOB.APP.WALLET.Models.Responses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Refit;
 
 namespace OBRIVIK.MOB.APP.WALLET.Services
 {
@@ -61,7 +59,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             var handler = new HttpClientHandler();
             // A new HttpClient is built on every call, with its base address set to the full
             // method URL.
-            var restService = RestService.For<IRestService>(new HttpClient(handler) { BaseAddress = new Uri(apiUrl) });
+            var restService = Refit.RestService.For<IRestService>(new HttpClient(handler) { BaseAddress = new Uri(apiUrl) });
 
             // Only the encrypted value and the app version are posted. The walletRequest and
             // contentRequest built above are never sent.

@@ -200,7 +200,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                 var biometricsResponse = await ServiceLocator.Get<IBiometricsService>().AuthenticateAsync(Strings.ConfirmCancelationCardBiometricTitle, Strings.ConfirmCancelationCardBiometricMessage, Strings.AlertDefaultCancelButtonText);
                 // Any result other than None, including a user cancel, ends the flow silently with
                 // no message and no fallback to password entry.
-                if (biometricsResponse == AuthenticateError.None)
+                if (biometricsResponse == BiometricResult.Success)
                 {
                     await CancelCardAsync(card);
                 }

@@ -6,7 +6,6 @@ using OBRIVIK.MOB.APP.WALLET.Models;
 using OBRIVIK.MOB.APP.WALLET.Views;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using System;
-using OBRIVIK.MOB.APP.WALLET.Events;
 using OBRIVIK.MOB.APP.WALLET.Enums;
 using System.Threading.Tasks;
 
@@ -191,7 +190,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
 
             if (card.IsPlasticLessCard())
             {
-                View.ShowPlasticlessIcon(card.GetProductColorString());
+                View.ShowPlasticlessIcon(card.GetProductColorString(), card.GetProductColorTransparency());
             }
 
             View.TextColorString = card.GetCardNumberColorString();

@@ -327,7 +327,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
 
             // Error messages are suppressed when the session has expired; a retry re-runs the
             // whole confirm.
-            await HandleErrorAsync(resp, async () => await ConfirmCodeAsync(), showError: !SessionService.ExpiredSession);
+            await HandleErrorAsync(resp, async () => await ConfirmCodeAsync(), inSession: !SessionService.ExpiredSession);
         }
 
         async Task ShowEmailAsync()

@@ -105,7 +105,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             // this choice.
             View.CardColorString = card.IsTag() ? ColorsService.TAG_TC_4 : card.GetProductColorString();
 
-            if (card.Factory == CardFactory.G500)
+            if (card.Factory == CardFactory.PRIVARIA)
             {
                 View.CardColorString = ColorsService.Maquila_G500;
                 View.TextColorString = ColorsService.White;
@@ -115,7 +115,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                 View.TextColorString = ColorsService.Primary;
             }
 
-            if (card.Factory == CardFactory.ServiFacil)
+            if (card.Factory == CardFactory.TorraVel)
             {
                 View.CardColorString = ColorsService.Maquila_Servifacil;
             }

@@ -468,7 +468,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                 }
                 else
                 {
-                    this.AnalyticsService.ReorderCardsReadyButtonTapEvent();
+                    AnalyticsService.ReorderCardsReadyButtonTapEvent();
                     View.HideReorderDoneButtonAndShowAddButton();
 
                     await CallReorderCardAsync(reorderList);

@@ -1,6 +1,5 @@
 using OBRIVIK.MOB.APP.WALLET.Helpers;
 using OBRIVIK.MOB.APP.WALLET.Models;
-using OBRIVIK.MOB.APP.WALLET.Resources;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using OBRIVIK.MOB.APP.WALLET.Views;
 

@@ -51,14 +51,14 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             }
             else
             {
-                View.ValidationLength = View.Password.Length >= PASSWORD_MIN_LENGTH && View.Password.Length <= PASSWORD_MAX_LENGTH ? EntryState.Valid : EntryState.Invalid;
-                View.ValidationANumber = View.Password.Any(char.IsDigit) ? EntryState.Valid : EntryState.Invalid;
-                View.ValidationALowercase = View.Password.Any(char.IsLower) ? EntryState.Valid : EntryState.Invalid;
-                View.ValidationAnUppercase = View.Password.Any(char.IsUpper) ? EntryState.Valid : EntryState.Invalid;
+                View.ValidationLength = View.Password.Length >= PASSWORD_MIN_LENGTH && View.Password.Length <= PASSWORD_MAX_LENGTH ? EntryState.Success : EntryState.Error;
+                View.ValidationANumber = View.Password.Any(char.IsDigit) ? EntryState.Success : EntryState.Error;
+                View.ValidationALowercase = View.Password.Any(char.IsLower) ? EntryState.Success : EntryState.Error;
+                View.ValidationAnUppercase = View.Password.Any(char.IsUpper) ? EntryState.Success : EntryState.Error;
                 // Both checks must pass. The regex limits the password to ASCII letters and
                 // digits, so an accented letter such as "é" counts as a symbol even though
                 // char.IsLetterOrDigit accepts it.
-                View.ValidationWithoutSymbols = Regex.IsMatch(View.Password, @"^[a-zA-Z0-9]+$") && View.Password.All(char.IsLetterOrDigit) ? EntryState.Valid : EntryState.Invalid;
+                View.ValidationWithoutSymbols = Regex.IsMatch(View.Password, @"^[a-zA-Z0-9]+$") && View.Password.All(char.IsLetterOrDigit) ? EntryState.Success : EntryState.Error;
             }
         }
 

@@ -22,10 +22,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Views
         public bool IsShowEmailButtonVisible { get; set; }
 
         /// <summary>
-        /// The message is HTML; incorrectCode tells the view whether the message reports a wrong
+        /// The message is HTML; isError tells the view whether the message reports a wrong
         /// code.
         /// </summary>
-        void ShowMessage(string html, bool incorrectCode);
+        void ShowMessage(string html, bool isError = false);
         void ShowSendNewCodeSuccess(string message);
         void HideSendNewCodeSuccess();
     }

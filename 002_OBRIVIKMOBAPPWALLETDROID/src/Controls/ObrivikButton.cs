@@ -25,7 +25,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
         /// </summary>
         static IColorsService ColorsService
         {
-            get => Services.ServiceLocator.Get<IColorsService>();
+            get => OBRIVIK.MOB.APP.WALLET.Services.ServiceLocator.Get<IColorsService>();
         }
 
         bool busy;
@@ -140,7 +140,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
             var tFs = array.GetString(Resource.Styleable.ObrivikButton_text_from_service);
             if (!(tFs is null) && !string.IsNullOrEmpty(tFs))
             {
-                Text = Services.ServiceLocator.Get<IStringsService>().GetValue(tFs);
+                Text = OBRIVIK.MOB.APP.WALLET.Services.ServiceLocator.Get<IStringsService>().GetValue(tFs);
             }
             // A missing style attribute becomes ButtonStyle value 0.
             style = (ButtonStyle)array.GetInteger(Resource.Styleable.ObrivikButton_style, 0);

@@ -18,7 +18,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
     {
         static IColorsService ColorsService
         {
-            get => Services.ServiceLocator.Get<IColorsService>();
+            get => OBRIVIK.MOB.APP.WALLET.Services.ServiceLocator.Get<IColorsService>();
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Helpers
             {
                 // When no message is available, the default alert text from the strings service is
                 // shown instead.
-                var responseDto = new ApiResponse<LoginResult>(ApiResponseType.ServiceError) { ErrorMessage = error?.Message ?? ServiceLocator.Get<StringsService>().AlertErrorDefault };
+                var responseDto = new ApiResponse<LoginResult>(ApiResponseType.ServiceError) { ErrorMessage = error?.Message ?? ServiceLocator.Get<IStringsService>().AlertErrorDefault };
                 this.OnLoginFinished?.Invoke(responseDto);
             }
         }

@@ -17,7 +17,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
 		public bool IsLocationRequested
 		{
 			// Persisted under the property name as the preference key, defaulting to false.
-			get => ServiceLocator.Get<IPreferencesService>().Get<bool>(false, nameof(this.IsLocationRequested));
+			get => ServiceLocator.Get<IPreferencesService>().Get(false, nameof(this.IsLocationRequested));
 			set => ServiceLocator.Get<IPreferencesService>().Set(value, nameof(this.IsLocationRequested));
 		}
 

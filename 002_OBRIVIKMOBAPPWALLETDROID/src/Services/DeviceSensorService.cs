@@ -5,6 +5,7 @@ using Android.Locations;
 using Android.Provider;
 using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Models;
+using OBRIVIK.MOB.APP.WALLET.Models.Dtos;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using OBRIVIK.MOB.APP.WALLET.ViewModels;
 

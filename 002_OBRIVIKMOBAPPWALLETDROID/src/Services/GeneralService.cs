@@ -11,6 +11,7 @@ using Android.Util;
 using Java.Util;
 using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Models;
+using OBRIVIK.MOB.APP.WALLET.Models.Dtos;
 using OBRIVIK.MOB.APP.WALLET.Services;
 
 namespace OBRIVIK.MOB.APP.WALLET.DROID.Services

@@ -1,4 +1,5 @@
 using OBRIVIK.MOB.APP.WALLET.Models;
+using OBRIVIK.MOB.APP.WALLET.Models.Dtos;
 using System.Threading.Tasks;
 
 namespace OBRIVIK.MOB.APP.WALLET.DROID.Services

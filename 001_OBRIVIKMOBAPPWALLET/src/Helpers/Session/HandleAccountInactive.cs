@@ -68,7 +68,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers.Session
             {
                 // The retry passes the same response and token source again, so repeated retries
                 // keep asking for a code for the same email.
-                await response.HandleErrorAsync(async () => await SendEmailConfirmationAsync(apiResponse, cancellationTokenSource), errorHandledDictionary: HandleErrorSessionFactory.ErrorHandledDictionary);
+                await response.HandleErrorAsync(async () => await SendEmailConfirmationAsync(apiResponse, cancellationTokenSource), inSession: false, errorHandledDictionary: HandleErrorSessionFactory.ErrorHandledDictionary);
             }
         }
     }

@@ -1,6 +1,3 @@
-using OBRIVIK.MOB.APP.WALLET.Infos;
-using OBRIVIK.MOB.APP.WALLET.Utils.Helpers;
-
 namespace OBRIVIK.MOB.APP.WALLET.Models.Requests
 {
     public class LoginBiometricsRequest : BaseRequest

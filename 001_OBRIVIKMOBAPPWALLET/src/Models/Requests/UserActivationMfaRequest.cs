@@ -1,5 +1,3 @@
-using OBRIVIK.MOB.APP.WALLET.Infos;
-
 namespace OBRIVIK.MOB.APP.WALLET.Models.Requests
 {
     public class UserActivationMfaRequest : BaseRequest

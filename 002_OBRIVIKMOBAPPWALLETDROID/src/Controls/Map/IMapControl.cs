@@ -1,6 +1,7 @@
 using Android.Graphics;
 using Android.OS;
 using OBRIVIK.MOB.APP.WALLET.Models;
+using OBRIVIK.MOB.APP.WALLET.Models.Dtos;
 using System;
 using System.Collections.Generic;
 

@@ -535,8 +535,6 @@ namespace Android.App
         }
 
         public bool IsKeyguardSecure => true;
-
-        public bool IsDeviceSecure => true;
     }
 
     #endregion
@@ -732,10 +730,16 @@ namespace Android.App
         /// <summary>
         /// Starts the app as the launcher does: creates the Application subclass and runs OnCreate (once per
         /// process), then starts the MainLauncher activity with an intent carrying the given extras (as a tapped
-        /// notification would). Returns once that activity has been created and resumed (or has finished).
+        /// notification would). Returns once that activity has been created and resumed (or has finished). When the
+        /// app already has activities and no extras are given, it is only brought back to the front.
         /// </summary>
         public static Activity Launch(Assembly app, Bundle extras = null)
         {
+            if (extras == null && Application != null && Activities.Count > 0)
+            {
+                ReturnToApp();
+                return CurrentActivity;
+            }
             AppAssembly = app;
             Type launcher = FindMainLauncher() ?? throw new InvalidOperationException("The app has no activity with MainLauncher = true");
             var intent = new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask);
@@ -820,15 +824,58 @@ namespace Android.App
             {
                 var target = intent.Action == Intent.ActionChooser ? intent.Extras?.GetValue(Intent.ExtraIntent) as Intent ?? intent : intent;
                 var shown = target == intent ? handler : PackageManager.ResolveActivity(target) ?? handler;
+                var opened = new OpenedIntent(target, shown);
                 lock (gate)
-                    openedOutside.Add(new OpenedIntent(target, shown));
-                OpenedOutsideApp?.Invoke(null, openedOutside.Last());
+                    openedOutside.Add(opened);
+                OpenedOutsideApp?.Invoke(null, opened);
+                new Handler(Looper.MainLooper).Post(() => ShowOutsideApp(opened));
                 return;
             }
             if (!(from is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
                 throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
             new Handler(Looper.MainLooper).Post(() => LaunchActivity(type, intent, options));
         }
+
+        /// <summary>The other app in front of this one (the app is in the background until the user comes back), or null.</summary>
+        public static OpenedIntent OutsideAppInFront { get; private set; }
+
+        /// <summary>The other app comes in front: the current activity pauses and stops, as the app goes to the background.</summary>
+        static void ShowOutsideApp(OpenedIntent opened)
+        {
+            OutsideAppInFront = opened;
+            var top = CurrentActivity;
+            if (top?.LifecycleState == Activity.State.Resumed)
+                Pause(top);
+            if (top?.LifecycleState == Activity.State.Paused)
+                Stop(top);
+        }
+
+        /// <summary>The user leaves the other app and comes back to this one: the top activity restarts and resumes.</summary>
+        public static void ReturnToApp() => Looper.MainLooper.Invoke(() =>
+        {
+            if (OutsideAppInFront == null)
+                return;
+            OutsideAppInFront = null;
+            var top = CurrentActivity;
+            if (top != null && !top.IsFinishing)
+                ResumeFromBelow(top);
+        });
+
+        /// <summary>
+        /// Closes the app as swiping it away from the recent apps does: every activity is finished (on the main
+        /// thread, top first). The process, and so the Application object and static state, stays.
+        /// </summary>
+        public static void CloseApp() => Looper.MainLooper.Invoke(() =>
+        {
+            OutsideAppInFront = null;
+            foreach (var activity in Activities.Reverse())
+            {
+                activity.IsFinishing = true;
+                DestroyActivity(activity, false);
+            }
+            lock (gate)
+                windows.Clear();
+        });
 
         /// <summary>Raised (on the calling thread) for each intent the app opens outside itself.</summary>
         public static event EventHandler<OpenedIntent> OpenedOutsideApp;
@@ -843,6 +890,7 @@ namespace Android.App
         static Activity LaunchActivity(Type type, Intent intent, Bundle options)
         {
             EnsureApplication();
+            OutsideAppInFront = null;
             var attribute = type.GetCustomAttribute<ActivityAttribute>();
             var top = CurrentActivity;
             bool singleTop = intent.Flags.HasFlag(ActivityFlags.SingleTop) || attribute?.LaunchMode == LaunchMode.SingleTop || attribute?.LaunchMode == LaunchMode.SingleTask;
@@ -1031,19 +1079,23 @@ namespace Android.App
         }
 
         /// <summary>
-        /// The back key (on the main thread): a dialog on top is cancelled when cancelable, a popup dismissed,
-        /// else the current activity's OnBackPressed runs.
+        /// The back key (on the main thread): another app in front is left (back to this app), a dialog on top is
+        /// cancelled when cancelable, a popup dismissed, else the current activity's OnBackPressed runs.
         /// </summary>
         public static void PressBack() => Looper.MainLooper.Invoke(() =>
         {
             var window = TopWindow;
-            if (window?.Owner is Dialog dialog)
-                dialog.OnBackPressed();
-            else if (window?.Owner is PopupWindow popup)
+            if (OutsideAppInFront != null)
             {
-                if (popup.Focusable)
-                    popup.Dismiss();
+                OutsideAppInFront = null;
+                var top = CurrentActivity;
+                if (top != null && !top.IsFinishing)
+                    ResumeFromBelow(top);
             }
+            else if (window?.Owner is Dialog dialog)
+                dialog.OnBackPressed();
+            else if (window?.Owner is PopupWindow popup && popup.Focusable)
+                popup.Dismiss();
             else
             {
                 var activity = CurrentActivity;
@@ -1059,12 +1111,13 @@ namespace Android.App
 
         /// <summary>
         /// A tap on a view (on the main thread): a finger down and up go through the activity's DispatchTouchEvent
-        /// to the view (touch listeners first, then a click), as a touch on the screen would.
+        /// (for a view of an activity's window) to the view (touch listeners first, then a click), as a touch on
+        /// the screen would.
         /// </summary>
         public static void Tap(View view) => Looper.MainLooper.Invoke(() =>
         {
             var window = view.Window;
-            var activity = window?.Owner as Activity ?? ActivityOf(window?.Context) ?? CurrentActivity;
+            var activity = window?.Owner as Activity;
             long now = Looper.MainLooper.UptimeMillis;
             touchTarget = view;
             try
@@ -1075,11 +1128,7 @@ namespace Android.App
                     if (activity != null && window?.Owner == activity)
                         activity.DispatchTouchEvent(motion);
                     else
-                    {
-                        if (action == MotionEventActions.Down)
-                            activity?.OnUserInteraction();
                         DispatchToTarget(motion);
-                    }
                 }
             }
             finally
@@ -1087,6 +1136,41 @@ namespace Android.App
                 touchTarget = null;
             }
         });
+
+        /// <summary>
+        /// Types text into a text field (the view, or the first EditText inside it) as the keyboard would: a tap to
+        /// focus it, then one character at a time at the end of the text (each one runs the text watchers).
+        /// </summary>
+        public static void TypeText(View view, string text)
+        {
+            var field = view as EditText ?? FindFirst<EditText>(view) ?? view as TextView
+                ?? throw new ArgumentException($"{view} is not a text field");
+            Tap(field);
+            foreach (char character in text ?? string.Empty)
+                Looper.MainLooper.Invoke(() =>
+                {
+                    field.Text += character;
+                    (field as EditText)?.SetSelection(field.Length());
+                });
+        }
+
+        /// <summary>The keyboard's action key (Done) in the focused text field of the top window.</summary>
+        public static void PressKeyboardAction() => Looper.MainLooper.Invoke(() =>
+        {
+            if (TopWindow?.CurrentFocus is TextView field)
+                field.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+        });
+
+        static T FindFirst<T>(View view) where T : View
+        {
+            if (view is T match)
+                return match;
+            if (view is ViewGroup group)
+                foreach (var child in group.Children)
+                    if (FindFirst<T>(child) is T found)
+                        return found;
+            return null;
+        }
 
         /// <summary>Delivers a touch to the tapped view, then to its parents until one takes it.</summary>
         internal static bool DispatchToTarget(MotionEvent motion)

@@ -469,29 +469,26 @@ namespace Android.Views
 
         #region Layout
 
-        /// <summary>Sizes this view for the available space (a plain measure: exact, match parent, or content).</summary>
-        internal void Measure(int availableWidth, int availableHeight)
+        /// <summary>
+        /// Measures the view for its parent's offer (Android's measure specs: exactly, at most, unspecified): the
+        /// layout parameters and the content decide the size. Nothing is drawn; the sizes serve Width/Height,
+        /// layout-change and global-layout listeners.
+        /// </summary>
+        internal void Measure(MeasureSpec width, MeasureSpec height)
         {
             if (Visibility == ViewStates.Gone)
             {
                 MeasuredWidth = MeasuredHeight = 0;
                 return;
             }
-            var parameters = LayoutParameters;
-            int margins = parameters is ViewGroup.MarginLayoutParams marginParameters ? marginParameters.LeftMargin + marginParameters.RightMargin : 0;
-            int width = parameters == null || parameters.Width == ViewGroup.LayoutParams.MatchParent ? Math.Max(0, availableWidth - margins) : parameters.Width >= 0 ? parameters.Width : -1;
-            var content = MeasureContent(width >= 0 ? width - PaddingLeft - PaddingRight : availableWidth - margins - PaddingLeft - PaddingRight);
-            if (width < 0)
-                width = Math.Min(Math.Max(0, availableWidth - margins), content.Width + PaddingLeft + PaddingRight);
-            int height = parameters?.Height >= 0 ? parameters.Height
-                : parameters?.Height == ViewGroup.LayoutParams.MatchParent && availableHeight > 0 ? availableHeight
-                : content.Height + PaddingTop + PaddingBottom;
-            MeasuredWidth = width;
-            MeasuredHeight = height;
+            var size = OnMeasure(width, height);
+            MeasuredWidth = size.Width;
+            MeasuredHeight = size.Height;
         }
 
-        /// <summary>The size of the content for a given inner width (0 x 0 for a plain view).</summary>
-        internal virtual (int Width, int Height) MeasureContent(int innerWidth) => (0, 0);
+        /// <summary>A plain view takes what it is offered (none when unspecified); subclasses measure their content.</summary>
+        internal virtual (int Width, int Height) OnMeasure(MeasureSpec width, MeasureSpec height) =>
+            (width.Mode == MeasureMode.Unspecified ? 0 : width.Size, height.Mode == MeasureMode.Unspecified ? 0 : height.Size);
 
         internal virtual void Layout(int left, int top)
         {
@@ -722,34 +719,87 @@ namespace Android.Views
 
         internal virtual bool StacksHorizontally => false;
 
-        internal override (int Width, int Height) MeasureContent(int innerWidth)
+        /// <summary>Children scroll vertically (offered unlimited height).</summary>
+        internal virtual bool ScrollsVertically => false;
+
+        static (int Left, int Top, int Right, int Bottom) Margins(View child) => child.LayoutParameters is MarginLayoutParams margins
+            ? (margins.LeftMargin, margins.TopMargin, margins.RightMargin, margins.BottomMargin) : (0, 0, 0, 0);
+
+        static float Weight(View child) => child.LayoutParameters is Android.Widget.LinearLayout.LayoutParams linear ? linear.Weight : 0;
+
+        void MeasureChild(View child, MeasureSpec width, int usedWidth, MeasureSpec height, int usedHeight)
         {
-            int width = 0, height = 0;
-            foreach (var child in children)
+            var margins = Margins(child);
+            var parameters = child.LayoutParameters ?? new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
+            child.Measure(MeasureSpec.ForChild(width, PaddingLeft + PaddingRight + margins.Left + margins.Right + usedWidth, parameters.Width),
+                ScrollsVertically ? MeasureSpec.Unspecified : MeasureSpec.ForChild(height, PaddingTop + PaddingBottom + margins.Top + margins.Bottom + usedHeight, parameters.Height));
+        }
+
+        internal override (int Width, int Height) OnMeasure(MeasureSpec width, MeasureSpec height)
+        {
+            var visible = children.Where(child => child.Visibility != ViewStates.Gone).ToList();
+            bool vertical = StacksVertically;
+            if (vertical || StacksHorizontally)
             {
-                if (child.Visibility == ViewStates.Gone)
-                    continue;
-                var margins = child.LayoutParameters as MarginLayoutParams;
-                int vertical = (margins?.TopMargin ?? 0) + (margins?.BottomMargin ?? 0);
-                int horizontal = (margins?.LeftMargin ?? 0) + (margins?.RightMargin ?? 0);
-                child.Measure(StacksHorizontally ? Math.Max(0, innerWidth - width) : innerWidth, 0);
-                if (StacksVertically)
+                var main = vertical ? height : width;
+                int used = 0, cross = 0;
+                float totalWeight = visible.Sum(Weight);
+                foreach (var child in visible)
                 {
-                    height += child.MeasuredHeight + vertical;
-                    width = Math.Max(width, child.MeasuredWidth + horizontal);
+                    var margins = Margins(child);
+                    int mainSize = vertical ? child.LayoutParameters?.Height ?? -2 : child.LayoutParameters?.Width ?? -2;
+                    if (main.Mode == MeasureMode.Exactly && mainSize == 0 && Weight(child) > 0)
+                    {
+                        used += vertical ? margins.Top + margins.Bottom : margins.Left + margins.Right;
+                        continue;
+                    }
+                    if (vertical)
+                        MeasureChild(child, width, 0, height, totalWeight == 0 ? used : 0);
+                    else
+                        MeasureChild(child, width, totalWeight == 0 ? used : 0, height, 0);
+                    used += vertical ? child.MeasuredHeight + margins.Top + margins.Bottom : child.MeasuredWidth + margins.Left + margins.Right;
+                    cross = Math.Max(cross, vertical ? child.MeasuredWidth + margins.Left + margins.Right : child.MeasuredHeight + margins.Top + margins.Bottom);
                 }
-                else if (StacksHorizontally)
+                int padding = vertical ? PaddingTop + PaddingBottom : PaddingLeft + PaddingRight;
+                int remaining = main.Mode == MeasureMode.Unspecified ? 0 : main.Size - padding - used;
+                if (totalWeight > 0 && remaining != 0 && main.Mode != MeasureMode.Unspecified)
                 {
-                    width += child.MeasuredWidth + horizontal;
-                    height = Math.Max(height, child.MeasuredHeight + vertical);
+                    foreach (var child in visible.Where(child => Weight(child) > 0))
+                    {
+                        int share = (int)(remaining * Weight(child) / totalWeight);
+                        int mainSize = vertical ? child.LayoutParameters?.Height ?? -2 : child.LayoutParameters?.Width ?? -2;
+                        int measured = mainSize == 0 ? 0 : vertical ? child.MeasuredHeight : child.MeasuredWidth;
+                        int size = Math.Max(0, measured + share);
+                        var margins = Margins(child);
+                        var parameters = child.LayoutParameters;
+                        if (vertical)
+                            child.Measure(MeasureSpec.ForChild(width, PaddingLeft + PaddingRight + margins.Left + margins.Right, parameters.Width), MeasureSpec.Exact(size));
+                        else
+                            child.Measure(MeasureSpec.Exact(size), MeasureSpec.ForChild(height, PaddingTop + PaddingBottom + margins.Top + margins.Bottom, parameters.Height));
+                        cross = Math.Max(cross, vertical ? child.MeasuredWidth + margins.Left + margins.Right : child.MeasuredHeight + margins.Top + margins.Bottom);
+                    }
+                    used = main.Mode == MeasureMode.Exactly ? main.Size - padding : used + Math.Max(0, remaining);
                 }
-                else
-                {
-                    width = Math.Max(width, child.MeasuredWidth + horizontal);
-                    height = Math.Max(height, child.MeasuredHeight + vertical);
-                }
+                return vertical
+                    ? (width.Resolve(cross + PaddingLeft + PaddingRight), height.Resolve(used + padding))
+                    : (width.Resolve(used + padding), height.Resolve(cross + PaddingTop + PaddingBottom));
             }
-            return (width, height);
+            int maxWidth = 0, maxHeight = 0;
+            foreach (var child in visible)
+            {
+                MeasureChild(child, width, 0, height, 0);
+                var margins = Margins(child);
+                maxWidth = Math.Max(maxWidth, child.MeasuredWidth + margins.Left + margins.Right);
+                maxHeight = Math.Max(maxHeight, child.MeasuredHeight + margins.Top + margins.Bottom);
+            }
+            var result = (Width: width.Resolve(maxWidth + PaddingLeft + PaddingRight), Height: height.Resolve(maxHeight + PaddingTop + PaddingBottom));
+            foreach (var child in visible.Where(child => child.LayoutParameters?.Width == LayoutParams.MatchParent || child.LayoutParameters?.Height == LayoutParams.MatchParent))
+            {
+                var margins = Margins(child);
+                child.Measure(child.LayoutParameters.Width == LayoutParams.MatchParent ? MeasureSpec.Exact(Math.Max(0, result.Width - PaddingLeft - PaddingRight - margins.Left - margins.Right)) : MeasureSpec.Exact(child.MeasuredWidth),
+                    child.LayoutParameters.Height == LayoutParams.MatchParent && !ScrollsVertically ? MeasureSpec.Exact(Math.Max(0, result.Height - PaddingTop - PaddingBottom - margins.Top - margins.Bottom)) : MeasureSpec.Exact(child.MeasuredHeight));
+            }
+            return result;
         }
 
         internal override void Layout(int left, int top)
@@ -760,14 +810,12 @@ namespace Android.Views
             {
                 if (child.Visibility == ViewStates.Gone)
                     continue;
-                if (child.MeasuredWidth == 0 && child.MeasuredHeight == 0)
-                    child.Measure(Width - PaddingLeft - PaddingRight, Height - PaddingTop - PaddingBottom);
-                var margins = child.LayoutParameters as MarginLayoutParams;
-                child.Layout(x + (margins?.LeftMargin ?? 0), y + (margins?.TopMargin ?? 0));
+                var margins = Margins(child);
+                child.Layout(x + margins.Left, y + margins.Top);
                 if (StacksVertically)
-                    y += child.Height + (margins?.TopMargin ?? 0) + (margins?.BottomMargin ?? 0);
+                    y += child.Height + margins.Top + margins.Bottom;
                 else if (StacksHorizontally)
-                    x += child.Width + (margins?.LeftMargin ?? 0) + (margins?.RightMargin ?? 0);
+                    x += child.Width + margins.Left + margins.Right;
             }
         }
 
@@ -852,6 +900,45 @@ namespace Android.Views
         }
 
         #endregion
+    }
+
+    internal enum MeasureMode
+    {
+        Unspecified,
+        Exactly,
+        AtMost,
+    }
+
+    /// <summary>What a parent offers a child when measuring (Android's View.MeasureSpec).</summary>
+    internal readonly struct MeasureSpec
+    {
+        public MeasureSpec(int size, MeasureMode mode)
+        {
+            Size = size;
+            Mode = mode;
+        }
+
+        public int Size { get; }
+
+        public MeasureMode Mode { get; }
+
+        public static MeasureSpec Unspecified => new MeasureSpec(0, MeasureMode.Unspecified);
+
+        public static MeasureSpec Exact(int size) => new MeasureSpec(Math.Max(0, size), MeasureMode.Exactly);
+
+        /// <summary>The size for a wanted content size: the exact size, at most the offer, or the content.</summary>
+        public int Resolve(int desired) => Mode == MeasureMode.Exactly ? Size : Mode == MeasureMode.AtMost ? Math.Min(desired, Size) : desired;
+
+        /// <summary>The offer to a child from the parent's offer, the space already used and the child's layout size.</summary>
+        public static MeasureSpec ForChild(MeasureSpec parent, int used, int childSize)
+        {
+            int size = Math.Max(0, parent.Size - used);
+            if (childSize >= 0)
+                return Exact(childSize);
+            if (parent.Mode == MeasureMode.Unspecified)
+                return Unspecified;
+            return childSize == ViewGroup.LayoutParams.MatchParent && parent.Mode == MeasureMode.Exactly ? Exact(size) : new MeasureSpec(size, MeasureMode.AtMost);
+        }
     }
 
     internal static class ViewExtensions
@@ -1088,7 +1175,7 @@ namespace Android.Views
 
     public class WindowManagerLayoutParams : ViewGroup.LayoutParams
     {
-        public WindowManagerLayoutParams() : base(MatchParent, MatchParent)
+        public WindowManagerLayoutParams() : base(WrapContent, WrapContent)
         {
         }
 
@@ -1126,7 +1213,7 @@ namespace Android.Views
         {
             this.context = context;
             Owner = owner;
-            Decor = new DecorViewLayout(context, this) { LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) };
+            Decor = new DecorViewLayout(context, this);
             ContentParent = new Android.Widget.FrameLayout(context) { Id = Android.Resource.Id.Content };
             Decor.AddView(ContentParent, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
             Observer = new ViewTreeObserver();
@@ -1219,10 +1306,9 @@ namespace Android.Views
         {
             layoutScheduled = false;
             var metrics = ActivityThread.Resources.DisplayMetrics;
-            int width = Attributes.Width > 0 ? Attributes.Width : metrics.WidthPixels;
-            int height = Attributes.Height > 0 ? Attributes.Height : metrics.HeightPixels;
-            Decor.LayoutParameters = new ViewGroup.LayoutParams(width, height);
-            Decor.Measure(width, height);
+            MeasureSpec Offer(int size, int screen) => size >= 0 ? MeasureSpec.Exact(Math.Min(size, screen))
+                : size == ViewGroup.LayoutParams.MatchParent || Owner is Activity ? MeasureSpec.Exact(screen) : new MeasureSpec(screen, MeasureMode.AtMost);
+            Decor.Measure(Offer(Attributes.Width, metrics.WidthPixels), Offer(Attributes.Height, metrics.HeightPixels));
             Decor.Layout(0, 0);
             Observer.DispatchGlobalLayout();
         }
@@ -1400,7 +1486,8 @@ namespace Android.Views
                     found = shortNamePrefixes.Select(prefix => candidates.FirstOrDefault(type => type.FullName == prefix + name)).FirstOrDefault(type => type != null)
                         ?? candidates.Where(type => type.Name == name).OrderBy(type => type.Namespace.StartsWith("AndroidX", StringComparison.Ordinal) ? 0 : 1).FirstOrDefault();
                 }
-                viewTypes[name] = found;
+                if (found != null)
+                    viewTypes[name] = found;
                 return found;
             }
         }

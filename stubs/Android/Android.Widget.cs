@@ -161,12 +161,14 @@ namespace Android.Widget
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
         public event EventHandler<EditorActionEventArgs> EditorAction;
 
-        /// <summary>The keyboard's action key (done, next...) pressed in this view.</summary>
+        /// <summary>The keyboard's action key (done, next...) pressed in this view; unhandled, it closes the keyboard.</summary>
         public void OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
         {
             var handler = EditorAction;
-            if (handler != null)
-                handler(this, new EditorActionEventArgs(true, actionCode, null));
+            var args = new EditorActionEventArgs(true, actionCode, null);
+            handler?.Invoke(this, args);
+            if (handler == null || !args.Handled)
+                (Context.GetSystemService(Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager)?.HideSoftInputFromWindow(WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
         }
 
         #endregion
@@ -207,14 +209,18 @@ namespace Android.Widget
 
         public void SetMaxLines(int maxLines) => MaxLines = maxLines;
 
-        internal override (int Width, int Height) MeasureContent(int innerWidth)
+        /// <summary>The text's size: about 0.55 em a character, 1.2 em a line, wrapped at the offered width.</summary>
+        internal override (int Width, int Height) OnMeasure(MeasureSpec width, MeasureSpec height)
         {
             float pixels = TextSize * Resources.DisplayMetrics.ScaledDensity;
             string shown = string.IsNullOrEmpty(Text) ? Hint ?? string.Empty : Text;
             int charWidth = Math.Max(1, (int)(pixels * 0.55f));
-            int lines = shown.Split('\n').Sum(line => Math.Max(1, innerWidth > 0 ? (int)Math.Ceiling(line.Length * charWidth / (double)innerWidth) : 1));
-            int longest = shown.Split('\n').Max(line => line.Length) * charWidth;
-            return (innerWidth > 0 ? Math.Min(longest, innerWidth) : longest, (int)(Math.Min(lines, MaxLines) * pixels * 1.2f));
+            int inner = width.Mode == MeasureMode.Unspecified ? 0 : Math.Max(1, width.Size - PaddingLeft - PaddingRight);
+            var lines = shown.Split('\n');
+            int count = lines.Sum(line => Math.Max(1, inner > 0 ? (int)Math.Ceiling(line.Length * charWidth / (double)inner) : 1));
+            int longest = lines.Max(line => line.Length) * charWidth;
+            return (width.Resolve((inner > 0 ? Math.Min(longest, inner) : longest) + PaddingLeft + PaddingRight),
+                height.Resolve((int)(Math.Min(count, MaxLines) * pixels * 1.2f) + PaddingTop + PaddingBottom));
         }
 
         #endregion
@@ -303,12 +309,13 @@ namespace Android.Widget
             SelectionStart = index;
         }
 
-        /// <summary>A tap on a text field focuses it (the keyboard would open).</summary>
+        /// <summary>A tap on a text field focuses it and opens the keyboard.</summary>
         public override bool OnTouchEvent(MotionEvent e)
         {
             if (Enabled && e.Action == MotionEventActions.Up)
             {
                 RequestFocus();
+                (Context.GetSystemService(Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager)?.ShowSoftInput(this, Android.Views.InputMethods.ShowFlags.Implicit);
                 PerformClick();
             }
             return true;
@@ -458,6 +465,13 @@ namespace Android.Widget
         public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
 
         public void SetColorFilter(ColorFilter colorFilter) => ColorFilter = colorFilter;
+
+        /// <summary>An image is 24 dp square (its drawable is not read) unless the layout says otherwise.</summary>
+        internal override (int Width, int Height) OnMeasure(MeasureSpec width, MeasureSpec height)
+        {
+            int side = Drawable == null && Background == null ? 0 : (int)(24 * Resources.DisplayMetrics.Density);
+            return (width.Resolve(side + PaddingLeft + PaddingRight), height.Resolve(side + PaddingTop + PaddingBottom));
+        }
     }
 
     public class ImageButton : ImageView
@@ -718,6 +732,8 @@ namespace Android.Widget
 
     public class ScrollView : FrameLayout
     {
+        internal override bool ScrollsVertically => true;
+
         public ScrollView(Context context) : base(context)
         {
         }
@@ -1022,6 +1038,8 @@ namespace Android.Widget
         }
 
         internal override bool StacksVertically => true;
+
+        internal override bool ScrollsVertically => true;
 
         public int DividerHeight { get; set; }
 

@@ -1,6 +1,5 @@
 // Stand-in for the FFImageLoading library (FFImageLoading, FFImageLoading.Work, FFImageLoading.Svg.Platform):
 // it only draws, so a load keeps what it was given (source, resolver, target view) and does nothing else.
-using Android.Widget;
 using FFImageLoading.Work;
 
 namespace FFImageLoading
@@ -16,12 +15,6 @@ namespace FFImageLoading
         public TaskParameter LoadUrl(string url) => new TaskParameter(ImageSource.Url, url);
 
         public TaskParameter LoadFileFromApplicationBundle(string filepath) => new TaskParameter(ImageSource.ApplicationBundle, filepath);
-    }
-
-    public static class TaskParameterExtensions
-    {
-        /// <summary>Keeps the view the image is for.</summary>
-        public static void Into(this TaskParameter parameters, ImageView imageView) => parameters.Target = imageView;
     }
 }
 
@@ -53,13 +46,16 @@ namespace FFImageLoading.Work
 
         public IDataResolver CustomDataResolver { get; private set; }
 
-        public ImageView Target { get; internal set; }
+        public Android.Widget.ImageView Target { get; private set; }
 
         public TaskParameter WithCustomDataResolver(IDataResolver resolver)
         {
             CustomDataResolver = resolver;
             return this;
         }
+
+        /// <summary>Keeps the view the image is for.</summary>
+        public void Into(Android.Widget.ImageView imageView) => Target = imageView;
     }
 }
 

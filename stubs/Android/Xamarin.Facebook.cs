@@ -109,12 +109,14 @@ namespace Xamarin.Facebook
         }
     }
 
-    /// <summary>The SDK's login screen: Facebook cannot be reached, so it reports that and closes.</summary>
+    /// <summary>The SDK's login screen: once shown, it finds Facebook unreachable, reports that and closes.</summary>
     public class FacebookActivity : Activity
     {
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override void OnResume()
         {
-            base.OnCreate(savedInstanceState);
+            base.OnResume();
+            if (IsFinishing)
+                return;
             Login.LoginManager.Instance.ReportUnavailable();
             Finish();
         }

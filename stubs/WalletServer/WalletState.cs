@@ -1413,10 +1413,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
         }
 
         static double? Real(JsonNode node, string name)
-            => (node as JsonObject)?[name] is JsonValue value
-               && (value.TryGetValue(out double number) || (value.TryGetValue(out string text) && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number)))
-                ? number
-                : null;
+            => double.TryParse(Text(node, name), NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : null;
 
         /// <summary>
         /// The date part of a date the app sends as ISO-8601 text, with or without a time zone.

@@ -7,7 +7,6 @@ using OBRIVIK.MOB.APP.WALLET.DROID.Helpers;
 using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Helpers;
 using OBRIVIK.MOB.APP.WALLET.Services;
-using Validate = OBRIVIK.MOB.APP.WALLET.Helpers.Validate;
 using Application = Android.App.Application;
 using Android.App;
 using AndroidX.Core.Content;

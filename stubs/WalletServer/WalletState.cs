@@ -136,20 +136,24 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
     {
         #region Numbers shared with the app (001 src/Enums)
 
-        enum UserOperation { Login = 0, Register = 1, PasswordChangeWithCode = 3, GetAccountStatus = 9, SaveProfileInformation = 11, CancelAccount = 16, RatingExists = 21, AddRating = 22, UpdateRating = 23, GetRatingExists = 24, LoginWithApple = 25, RetrieveSecureCode = 26, ConfirmSecureCode = 27, ValidateEmail = 28 }
+        enum UserOperation { Login = 0, Register = 1, PasswordChangeWithCode = 3, GetAccountStatus = 9, SaveProfileInformation = 11, CancelAccount = 16, AddRating = 22, UpdateRating = 23, GetRatingExists = 24, LoginWithApple = 25, RetrieveSecureCode = 26, ConfirmSecureCode = 27, ValidateEmail = 28 }
 
         enum CardOperation { GetCardList = 0, AddCard = 1, RemoveCard = 2, LockCard = 4, UnlockCard = 5, CancelCard = 6, ActivateCard = 9, ReorderedCards = 15, GenerateEcomponentUri = 16 }
 
         enum EnrollmentOperation { Enroll = 0, GenerateCvv = 3 }
 
-        enum CodeType { CodeChangePasswordOutSession = 1, CodeChangePasswordInSession = 2, CodeCancelAccount = 3, ChangeMainMailStepOne = 4, ChangeMainMailStepTwo = 5, VerificationAccount = 6, VerificationAccountAppleId = 7, CvvActivation = 8, Register = 10 }
+        enum CodeType { CodeChangePasswordOutSession = 1, CodeChangePasswordInSession = 2, CodeCancelAccount = 3, ChangeMainMailStepTwo = 5, VerificationAccount = 6, VerificationAccountAppleId = 7, CvvActivation = 8, Register = 10 }
 
         const int USER_INACTIVE = 1, USER_ACTIVE = 2, USER_CANCEL = 3, USER_LOCKED = 6;
         const int CARD_ACTIVE = 1, CARD_INACTIVE = 2, CARD_CANCELED = 3, CARD_LOCKED = 4, CARD_LOCKED_BY_FRAUD_PREVENTION = 10;
         const int ENROLLMENT_NO_ENROLLED = 2, ENROLLMENT_ENROLLED = 4, ENROLLMENT_BLOCKED = 5;
 
-        /// <summary>ApiErrorCode (ChangePasswordViewModel): wrong current password, too many codes, password change locked.</summary>
-        const string CODE_OUT_OF_ATTEMPTS = "10001", IP_BLOCKED_30_MINUTES = "450", ERROR_BLOCK_CHANGE = "451";
+        /// <summary>
+        /// ErrorCodePassword: too many codes asked for today, locked after wrong codes, wrong current password.
+        /// ApiErrorCode (IpBlocked30Minutes, ErrorBlockChange, CodeOutOfAttempts) and TwoFactorAuthErrorType use the
+        /// same numbers.
+        /// </summary>
+        const string CODE_TIED_GENERATE_DAY = "450", CODE_LOCKED_TIME = "451", CODE_WRONG_PASSWORD = "10001";
 
         #endregion
 
@@ -189,6 +193,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             public int WrongAttempts;
             public DateTime? LockedAt;
             public readonly List<DateTime> Requests = new List<DateTime>();
+
+            public bool IsLocked => LockedAt.HasValue && Now - LockedAt.Value < CODE_LOCK;
         }
 
         #endregion
@@ -264,7 +270,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
                     return SaveProfile(account, User(request));
                 case UserOperation.CancelAccount:
                     return CancelAccount(account, request);
-                case UserOperation.RatingExists:
                 case UserOperation.GetRatingExists:
                     return Reply.Ok()
                         .With("ExistsRating", account.Rating != null)
@@ -615,7 +620,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
                     }
                     recipient = email;
                     break;
-                case CodeType.ChangeMainMailStepOne:
                 case CodeType.ChangeMainMailStepTwo:
                     account = ById(Text(user, "Identification"));
                     if (account == null || ByEmail(email) != null)
@@ -648,7 +652,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             var refusal = IssueCode(recipient, type);
             return refusal ?? Reply.Ok()
                 .With("User", account != null ? UserJson(account) : new JsonObject { ["Email"] = recipient, ["Name"] = Text(user, "Name"), ["SurNameFather"] = Text(user, "SurNameFather") })
-                .With("RetrieveCodePassword", CodeDto(codes[Key(recipient, type)], 0));
+                .With("RetrieveCodePassword", CodeDto(Now, 0));
         }
 
         /// <summary>
@@ -659,8 +663,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
         {
             if (account.OldPasswordLockedAt.HasValue && Now - account.OldPasswordLockedAt.Value < OLD_PASSWORD_LOCK)
             {
-                return Reply.Fail(ERROR_BLOCK_CHANGE, "Password changes are locked after too many wrong passwords.")
-                    .With("RetrieveCodePassword", LockDto(account.OldPasswordLockedAt.Value, (int)OLD_PASSWORD_LOCK.TotalMinutes));
+                return Reply.Fail(CODE_LOCKED_TIME, "Password changes are locked after too many wrong passwords.")
+                    .With("RetrieveCodePassword", CodeDto(account.OldPasswordLockedAt.Value, (int)OLD_PASSWORD_LOCK.TotalMinutes));
             }
             if (password == account.Password)
             {
@@ -673,7 +677,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
                 account.OldPasswordLockedAt = Now;
                 return CheckCurrentPassword(account, password);
             }
-            return Reply.Fail(CODE_OUT_OF_ATTEMPTS, "Your current password is not correct.");
+            return Reply.Fail(CODE_WRONG_PASSWORD, "Your current password is not correct.");
         }
 
         /// <summary>
@@ -688,7 +692,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
                 codes[key] = entry = new OneTimeCode();
             }
             var now = Now;
-            if (entry.LockedAt.HasValue && now - entry.LockedAt.Value < CODE_LOCK)
+            if (entry.IsLocked)
             {
                 return CodeLocked(entry);
             }
@@ -696,8 +700,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             if (entry.Requests.Count >= CODE_REQUESTS_PER_DAY)
             {
                 var hoursLeft = (int)Math.Ceiling((entry.Requests[0] + CODE_REQUEST_WINDOW - now).TotalHours);
-                return Reply.Fail(IP_BLOCKED_30_MINUTES, "You asked for too many codes. Try again later.")
-                    .With("RetrieveCodePassword", CodeDto(entry, hoursLeft));
+                return Reply.Fail(CODE_TIED_GENERATE_DAY, "You asked for too many codes. Try again later.")
+                    .With("RetrieveCodePassword", CodeDto(entry.Requests[0], hoursLeft));
             }
 
             entry.Code = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6", CultureInfo.InvariantCulture);
@@ -726,7 +730,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
                 return Reply.Fail("454", "Ask for a code first.");
             }
             var now = Now;
-            if (entry.LockedAt.HasValue && now - entry.LockedAt.Value < CODE_LOCK)
+            if (entry.IsLocked)
             {
                 return CodeLocked(entry);
             }
@@ -756,30 +760,19 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
         }
 
         static JsonObject CodeLocked(OneTimeCode entry)
-            => Reply.Fail("451", "Too many wrong codes. Wait before asking for a new one.")
-                .With("RetrieveCodePassword", LockDto(entry.LockedAt.Value, (int)CODE_LOCK.TotalMinutes));
+            => Reply.Fail(CODE_LOCKED_TIME, "Too many wrong codes. Wait before asking for a new one.")
+                .With("RetrieveCodePassword", CodeDto(entry.LockedAt.Value, (int)CODE_LOCK.TotalMinutes));
 
         /// <summary>
-        /// RetrieveCodePasswordDto; TimeLocked is hours for 450 and minutes for 451, as the app reads it.
+        /// RetrieveCodePasswordDto: the app counts TimeLocked (hours for 450, minutes for 451) from FechaCodigoError.
         /// </summary>
-        static JsonObject CodeDto(OneTimeCode entry, int timeLocked) => new JsonObject
+        static JsonObject CodeDto(DateTime since, int timeLocked) => new JsonObject
         {
-            ["FechaCreacion"] = Stamp(entry.CreatedAt),
-            ["CodigoGenerado"] = entry.Requests.Count,
-            ["CodigoError"] = entry.WrongAttempts,
+            ["FechaCreacion"] = Stamp(since),
             ["FechaModificacion"] = Stamp(Now),
-            ["FechaCodigoError"] = Stamp(entry.LockedAt ?? Now),
+            ["FechaCodigoError"] = Stamp(since),
             ["CurrentDate"] = Stamp(Now),
             ["TimeLocked"] = timeLocked
-        };
-
-        static JsonObject LockDto(DateTime lockedAt, int minutes) => new JsonObject
-        {
-            ["FechaCreacion"] = Stamp(lockedAt),
-            ["FechaModificacion"] = Stamp(Now),
-            ["FechaCodigoError"] = Stamp(lockedAt),
-            ["CurrentDate"] = Stamp(Now),
-            ["TimeLocked"] = minutes
         };
 
         static string Key(string recipient, CodeType type) => $"{Lower(recipient)}|{(int)type}";
@@ -791,7 +784,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
                 case CodeType.CodeChangePasswordOutSession: return "password recovery";
                 case CodeType.CodeChangePasswordInSession: return "password change";
                 case CodeType.CodeCancelAccount: return "account cancellation";
-                case CodeType.ChangeMainMailStepOne:
                 case CodeType.ChangeMainMailStepTwo: return "e-mail change";
                 case CodeType.VerificationAccount:
                 case CodeType.VerificationAccountAppleId: return "device verification";
@@ -1018,11 +1010,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
         /// </summary>
         JsonObject WrongCardData(Account account, IssuedCard card, string code, string message)
         {
-            if (++account.WrongCardData >= ACCOUNT_WRONG_CARD_DATA_LIMIT)
+            var accountLocked = CountWrongCardData(account);
+            if (accountLocked != null)
             {
-                account.Status = USER_LOCKED;
-                account.SessionToken = null;
-                return Reply.Fail("2210", "Your account was locked after too many wrong card details. Contact us to unlock it.");
+                return accountLocked;
             }
             account.CardDataAttempts.TryGetValue(card.Number, out var attempts);
             if (++attempts >= MAX_ATTEMPTS)
@@ -1033,6 +1024,20 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             }
             account.CardDataAttempts[card.Number] = attempts;
             return Reply.Fail(code, $"{message} You have {MAX_ATTEMPTS - attempts} attempts left.");
+        }
+
+        /// <summary>
+        /// Wrong card details count on the account as well, whether adding a card or turning on its CVV.
+        /// </summary>
+        static JsonObject CountWrongCardData(Account account)
+        {
+            if (++account.WrongCardData < ACCOUNT_WRONG_CARD_DATA_LIMIT)
+            {
+                return null;
+            }
+            account.Status = USER_LOCKED;
+            account.SessionToken = null;
+            return Reply.Fail("2210", "Your account was locked after too many wrong card details. Contact us to unlock it.");
         }
 
         JsonObject AddToWallet(Account account, IssuedCard card)
@@ -1219,11 +1224,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             }
             if (Text(request, "ExpirationMonth") != card.ExpirationMonth || Text(request, "ExpirationYear") != card.ExpirationYear || Text(request, "Cvv") != card.Cvv)
             {
-                if (++account.WrongCardData >= ACCOUNT_WRONG_CARD_DATA_LIMIT)
+                var accountLocked = CountWrongCardData(account);
+                if (accountLocked != null)
                 {
-                    account.Status = USER_LOCKED;
-                    account.SessionToken = null;
-                    return Reply.Fail("2210", "Your account was locked after too many wrong card details. Contact us to unlock it.");
+                    return accountLocked;
                 }
                 if (++card.EnrollAttempts >= MAX_ATTEMPTS)
                 {

@@ -877,6 +877,23 @@ namespace Android.App
                 windows.Clear();
         });
 
+        /// <summary>
+        /// Clears the app's storage as the phone's settings do: the app is force-stopped (its activities closed and its
+        /// process ended, so the next Launch creates the Application again), its preferences are deleted and its
+        /// runtime permissions revoked.
+        /// </summary>
+        public static void ClearAppData()
+        {
+            CloseApp();
+            Application = null;
+            SharedPreferences.DeleteAll();
+            lock (gate)
+            {
+                grantedPermissions.Clear();
+                permissionRequests.Clear();
+            }
+        }
+
         /// <summary>Raised (on the calling thread) for each intent the app opens outside itself.</summary>
         public static event EventHandler<OpenedIntent> OpenedOutsideApp;
 

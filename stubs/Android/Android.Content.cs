@@ -386,6 +386,13 @@ namespace Android.Content
             }
         }
 
+        /// <summary>Deletes every preferences file (the app's data is cleared).</summary>
+        internal static void DeleteAll()
+        {
+            lock (files)
+                files.Clear();
+        }
+
         public IDictionary<string, object> All
         {
             get { lock (values) return new Dictionary<string, object>(values); }

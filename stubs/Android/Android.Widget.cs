@@ -177,7 +177,22 @@ namespace Android.Widget
 
         public Typeface Typeface { get; set; } = Typeface.Default;
 
-        public virtual InputTypes InputType { get; set; }
+        InputTypes inputType;
+
+        /// <summary>As on Android, a password input type hides the text (PasswordTransformationMethod); another shows it again.</summary>
+        public virtual InputTypes InputType
+        {
+            get => inputType;
+            set
+            {
+                inputType = value;
+                bool isPassword = (value & InputTypes.TextVariationVisiblePassword) == InputTypes.TextVariationPassword || value == (InputTypes.ClassNumber | InputTypes.NumberVariationPassword);
+                if (isPassword)
+                    TransformationMethod = new PasswordTransformationMethod();
+                else if (TransformationMethod is PasswordTransformationMethod)
+                    TransformationMethod = null;
+            }
+        }
 
         public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
 

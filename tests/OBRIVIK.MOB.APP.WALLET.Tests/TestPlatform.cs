@@ -31,13 +31,14 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests
         #region Methods
 
         /// <summary>
-        /// Runs App.Init with the platform registrations once; later calls do nothing.
+        /// Runs App.Init with the platform registrations once; later calls do nothing, unless the app started on the
+        /// device host has since registered its own services in their place.
         /// </summary>
         public static void Init()
         {
             lock (initLock)
             {
-                if (isInitialized)
+                if (isInitialized && ServiceLocator.Get<INavigationService>() is TestNavigationService)
                 {
                     return;
                 }

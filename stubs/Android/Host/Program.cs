@@ -1,0 +1,108 @@
+// Stand-in for the phone the wallet app runs on (its screen and touch): a console program that launches the app on
+// the Android stand-in and reads one command per line from standard input, printing the top window after each:
+//   screen | tap <id or text> | type <id> <text> | back | touch (fingerprint) | wait <id or text> [seconds] | quit
+// The installing store is left unknown, as for a side-loaded install, so a plain start stops at the bad-installation
+// alert.
+using System;
+using System.Globalization;
+using System.Linq;
+using Android.App;
+
+namespace DeviceHost
+{
+    public static class Program
+    {
+        private const int DEFAULT_WAIT_SECONDS = 10;
+
+        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | quit";
+
+        public static int Main()
+        {
+            Device.Launch();
+            int toastsShown = PrintScreen(0);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0)
+                {
+                    continue;
+                }
+
+                Console.WriteLine($"> {line}");
+                string[] parts = line.Split(' ', 2);
+                string argument = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+                try
+                {
+                    switch (parts[0])
+                    {
+                        case "screen":
+                            break;
+                        case "tap":
+                            Device.Tap(argument);
+                            break;
+                        case "type":
+                            string[] field = argument.Split(' ', 2);
+                            Device.Type(field[0], field.Length > 1 ? field[1] : string.Empty);
+                            break;
+                        case "back":
+                            Device.Back();
+                            break;
+                        case "touch":
+                            Device.Touch();
+                            break;
+                        case "wait":
+                            Wait(argument);
+                            break;
+                        case "quit":
+                            return 0;
+                        default:
+                            Console.WriteLine(USAGE);
+                            break;
+                    }
+                }
+                catch (Exception exception) when (exception is InvalidOperationException || exception is ArgumentException)
+                {
+                    // Nothing shown by that name, or not a text field.
+                    Console.WriteLine(exception.Message);
+                }
+
+                toastsShown = PrintScreen(toastsShown);
+            }
+
+            return 0;
+        }
+
+        /// <summary>"wait &lt;id or text&gt; [seconds]": the last word is the time when it is a number.</summary>
+        private static void Wait(string argument)
+        {
+            int seconds = DEFAULT_WAIT_SECONDS;
+            string target = argument;
+            int space = argument.LastIndexOf(' ');
+            if (space > 0 && int.TryParse(argument.Substring(space + 1), NumberStyles.None, CultureInfo.InvariantCulture, out int given))
+            {
+                seconds = given;
+                target = argument.Substring(0, space);
+            }
+
+            if (!Device.Wait(target, TimeSpan.FromSeconds(seconds)))
+            {
+                Console.WriteLine($"\"{target}\" not shown after {seconds} s");
+            }
+        }
+
+        /// <summary>Prints the top window and the toasts shown since the last print; returns how many toasts there are.</summary>
+        private static int PrintScreen(int toastsShown)
+        {
+            var toasts = ActivityThread.Toasts;
+            foreach (var toast in toasts.Skip(toastsShown))
+            {
+                Console.WriteLine($"toast: {toast.Text}");
+            }
+
+            Console.Write(Device.Screen());
+            return toasts.Count;
+        }
+    }
+}

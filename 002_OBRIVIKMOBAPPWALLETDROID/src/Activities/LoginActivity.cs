@@ -6,6 +6,8 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 
+using Newtonsoft.Json;
+
 using OBRIVIK.MOB.APP.WALLET.DROID.Controls;
 using OBRIVIK.MOB.APP.WALLET.DROID.Fragments;
 using OBRIVIK.MOB.APP.WALLET.Enums;
@@ -30,13 +32,18 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
         private ObrivikEntry passwordEntry;
         private ObrivikButton loginButton;
         private bool isLock;
+
+        /// <summary>
+        /// Completed when this screen is shown again after the Apple sign-in screen has closed.
+        /// </summary>
+        private TaskCompletionSource<bool> appleLoginClosed;
         #endregion
 
         #region Properties
 
         /// <summary>
         /// Pending while the Apple sign-in screen is open: that screen completes it with the token
-        /// it received, and this screen completes it with null when it comes back without one.
+        /// it received; this screen reads it once it is shown again, and no token means none.
         /// </summary>
         public static TaskCompletionSource<string> AppleLoginResult { get; private set; }
 
@@ -52,7 +59,11 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
             set => usernameEntry.Validation = value;
         }
 
-        public bool IsUsernameOk => usernameEntry.State == EntryState.Success;
+        /// <summary>
+        /// Read from the text as it is typed, not from the entry's state, which stays Focused
+        /// while the field has focus: Login is enabled as soon as both fields are valid.
+        /// </summary>
+        public bool IsUsernameOk => IsValid(usernameEntry);
 
         public string Password
         {
@@ -66,7 +77,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
             set => passwordEntry.Validation = value;
         }
 
-        public bool IsPasswordOk => passwordEntry.State == EntryState.Success;
+        public bool IsPasswordOk => IsValid(passwordEntry);
 
         public bool CanLogin
         {
@@ -123,6 +134,10 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
 
             loginButton = FindViewById<ObrivikButton>(Resource.Id.loginButton);
             loginButton.OnClickCommand = ViewModel.LoginCommand;
+
+            FindViewById<ObrivikButton>(Resource.Id.recoverPasswordButton).OnClickCommand = ViewModel.GoToRecoverPasswordCommand;
+            FindViewById<ObrivikButton>(Resource.Id.loginOptionsButton).OnClickCommand = ViewModel.ShowLoginOptionsCommand;
+            InitializeRightTextButton(StringsService.LoginViewHelpButtonText, ViewModel.GoToChatIntercom);
         }
 
         /// <summary>
@@ -133,7 +148,12 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
             base.OnResume();
 
             WalletApplication.FacebookHelper?.OnResumeAction?.TrySetResult(true);
-            AppleLoginResult?.TrySetResult(null);
+            appleLoginClosed?.TrySetResult(true);
+        }
+
+        private static bool IsValid(ObrivikEntry entry)
+        {
+            return !string.IsNullOrEmpty(entry.Text) && entry.Validation != null && entry.Validation(entry.Text).Validation;
         }
 
         public Task ShowErrorAttemps(string error)
@@ -162,25 +182,43 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
         }
 
         /// <summary>
-        /// Opens the Apple sign-in screen and waits for its token, the user as JSON; no token
-        /// means the user went back.
+        /// Opens the Apple sign-in screen and waits for its token: the user as JSON (Apple id and
+        /// e-mail) or the Apple id alone; no token means the user went back.
         /// </summary>
         private async Task<ApiResponse<UserDto>> LoginWithAppleAsync(IHudService hudService)
         {
             await hudService.HideProgressAsync().ConfigureAwait(true);
 
             AppleLoginResult = new TaskCompletionSource<string>();
+            appleLoginClosed = new TaskCompletionSource<bool>();
             await ServiceLocator.Get<INavigationService>().PushAsync(nameof(LoginAppleViewModel)).ConfigureAwait(true);
-            var token = await AppleLoginResult.Task.ConfigureAwait(true);
+            // The sign-in goes on only once the Apple screen is closed and this one is current
+            // again, so the progress and alerts that follow are shown over this screen.
+            await appleLoginClosed.Task.ConfigureAwait(true);
+            var token = AppleLoginResult.Task.IsCompleted ? AppleLoginResult.Task.Result : null;
             AppleLoginResult = null;
+            appleLoginClosed = null;
 
             if (string.IsNullOrEmpty(token))
             {
-                return new ApiResponse<UserDto>(ApiResponseType.Canceled);
+                // As the Facebook sign-in does, a sign-in left without a result reports the
+                // default error text, so the alert that follows is not empty.
+                return new ApiResponse<UserDto>(ApiResponseType.Canceled, StringsService.AlertErrorDefault);
             }
 
-            var user = await token.DeserializeObjectAsync<UserDto>().ConfigureAwait(true);
-            return user != null
+            UserDto user;
+            try
+            {
+                user = token.TrimStart().StartsWith("{", StringComparison.Ordinal)
+                    ? JsonConvert.DeserializeObject<UserDto>(token)
+                    : new UserDto { AppleIdentifier = token };
+            }
+            catch (JsonException)
+            {
+                user = null;
+            }
+
+            return !string.IsNullOrEmpty(user?.AppleIdentifier)
                 ? new ApiResponse<UserDto>(user)
                 : new ApiResponse<UserDto>(ApiResponseType.Error, StringsService.AlertErrorDefault);
         }

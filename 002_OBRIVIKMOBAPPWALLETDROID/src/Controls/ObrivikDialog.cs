@@ -50,9 +50,13 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
 
         public async Task ShowAsync(Action doAfter)
         {
-            // A show requested while any navigation is in progress, or after the activity is
-            // destroyed, is dropped without showing.
-            if (NavigationService.IsNavigating || activity.IsDestroyed)
+            // A show requested while a navigation is in progress waits for it to end (the
+            // navigation service clears the flag shortly after the new screen is shown), so a
+            // caller waiting for the answer is not left with a dialog never shown; after the
+            // activity is destroyed it is dropped without showing.
+            while (NavigationService.IsNavigating && !activity.IsDestroyed)
+                await Task.Delay(100).ConfigureAwait(false);
+            if (activity.IsDestroyed)
                 return;
 
             NavigationService.IsNavigating = true;

@@ -84,7 +84,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Server
 
         public void Dispose() => Stop();
 
-        void Stop()
+        public void Stop()
         {
             if (server != null)
             {

@@ -38,6 +38,23 @@ namespace Android.Locations
         public long Time { get; set; }
 
         public override string ToString() => $"Location[{Provider} {Latitude:0.000000},{Longitude:0.000000} acc={Accuracy}]";
+
+        /// <summary>
+        /// The distance in metres between two points along the Earth's surface (great circle on a sphere of the
+        /// Earth's mean radius), written to results[0].
+        /// </summary>
+        public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
+        {
+            if (results == null || results.Length < 1)
+                throw new ArgumentException("results is null or has length < 1");
+            const double earthRadius = 6371008.8;
+            double ToRadians(double degrees) => degrees * Math.PI / 180;
+            double halfLatitude = ToRadians(endLatitude - startLatitude) / 2;
+            double halfLongitude = ToRadians(endLongitude - startLongitude) / 2;
+            double a = Math.Sin(halfLatitude) * Math.Sin(halfLatitude)
+                + Math.Cos(ToRadians(startLatitude)) * Math.Cos(ToRadians(endLatitude)) * Math.Sin(halfLongitude) * Math.Sin(halfLongitude);
+            results[0] = (float)(2 * earthRadius * Math.Asin(Math.Min(1, Math.Sqrt(a))));
+        }
     }
 
     /// <summary>Requirements for choosing a provider.</summary>

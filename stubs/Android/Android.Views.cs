@@ -246,6 +246,10 @@ namespace Android.Views
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
 
+        /// <summary>The padding at the start and end of the text direction (left to right here).</summary>
+        public int PaddingStart => PaddingLeft;
+        public int PaddingEnd => PaddingRight;
+
         public float Rotation { get; set; }
         public float ScaleX { get; set; } = 1;
         public float ScaleY { get; set; } = 1;

@@ -807,9 +807,89 @@ namespace Android.Widget
 
         public bool Indeterminate { get; set; } = true;
 
-        public int Progress { get; set; }
+        public virtual int Progress { get; set; }
+
+        public int Min { get; set; }
 
         public int Max { get; set; } = 100;
+    }
+
+    public abstract class AbsSeekBar : ProgressBar
+    {
+        protected AbsSeekBar(Context context) : base(context)
+        {
+        }
+
+        protected AbsSeekBar(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        protected AbsSeekBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        protected AbsSeekBar(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        protected AbsSeekBar(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+
+    /// <summary>A slider: the progress is kept between Min and Max; each change raises ProgressChanged.</summary>
+    public class SeekBar : AbsSeekBar
+    {
+        int progress;
+
+        public SeekBar(Context context) : base(context)
+        {
+        }
+
+        public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public SeekBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public SeekBar(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        public SeekBar(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public override int Progress
+        {
+            get => progress;
+            set
+            {
+                int clamped = Math.Clamp(value, Min, Math.Max(Min, Max));
+                if (clamped == progress)
+                    return;
+                progress = clamped;
+                ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, clamped, false));
+            }
+        }
+
+        public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
+
+        public class ProgressChangedEventArgs : EventArgs
+        {
+            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser)
+            {
+                SeekBar = seekBar;
+                Progress = progress;
+                FromUser = fromUser;
+            }
+
+            public SeekBar SeekBar { get; }
+            public int Progress { get; }
+            public bool FromUser { get; }
+        }
     }
 
     /// <summary>Shows one child at a time (the displayed child is visible, the others are gone).</summary>

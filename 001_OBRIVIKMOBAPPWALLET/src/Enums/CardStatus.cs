@@ -36,6 +36,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Enums
         MasterLocked,
         CanceledFleet = 24,
         Lock = Locked,
-        Unlock = UnLocked
+        Unlock = Active
     }
 }

@@ -20,6 +20,11 @@ namespace OBRIVIK.MOB.APP.WALLET.Models
 
         public string CardTypeNectar { get; set; }
 
+        /// <summary>
+        /// Where the movement was made (store, top-up), as the card detail lists it.
+        /// </summary>
+        public string Description { get; set; }
+
         #endregion
     }
 }

@@ -104,6 +104,13 @@ namespace DeviceHost
             Settle();
         }
 
+        /// <summary>Presses the keyboard's action key (Done) in the focused text field.</summary>
+        public static void PressKeyboardAction()
+        {
+            ActivityThread.PressKeyboardAction();
+            Settle();
+        }
+
         public static void Back()
         {
             ActivityThread.PressBack();

@@ -15,6 +15,7 @@ using OBRIVIK.MOB.APP.WALLET.Server;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using OBRIVIK.MOB.APP.WALLET.Tests.Server;
 using Xunit;
+using static OBRIVIK.MOB.APP.WALLET.Tests.Device.DeviceSession;
 using static OBRIVIK.MOB.APP.WALLET.Tests.Server.WalletServerFixture;
 
 namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
@@ -32,10 +33,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
     {
         #region Constants
 
-        const string GOOGLE_PLAY = "com.android.vending";
         const string UNKNOWN_EMAIL = "nobody@mail.example";
-
-        static readonly TimeSpan ShownWithin = TimeSpan.FromSeconds(10);
 
         #endregion
 
@@ -57,21 +55,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         {
             this.server = server;
             server.Restart();
-            Device.SetInstallingStore(GOOGLE_PLAY);
-            Device.ClearAppData();
+            Begin();
         }
 
-        /// <summary>
-        /// Stops the inactivity countdown the app left running (clearing the data does not end it, as killing the
-        /// process would), then hands the service locator back to the other server tests.
-        /// </summary>
-        public void Dispose()
-        {
-            SetSessionExpiry(null);
-            Device.SetInstallingStore(null);
-            Device.ClearAppData();
-            TestPlatform.Init();
-        }
+        public void Dispose() => End();
 
         #endregion
 
@@ -291,29 +278,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #region Helpers
 
-        static void OpenLogin()
-        {
-            Device.Launch();
-            Assert.True(Device.Wait("loginButton", ShownWithin));
-            Device.Tap("loginButton");
-            Assert.IsType<LoginActivity>(Device.CurrentActivity);
-        }
-
-        static void SignIn(string email, string password)
-        {
-            Device.Type("usernameEntry", email);
-            Device.Type("passwordEntry", password);
-            Device.Tap("loginButton");
-        }
-
-        static void SignInToHome()
-        {
-            OpenLogin();
-            SignIn(ANA_EMAIL, ANA_PASSWORD);
-            AnswerFingerprintQuestion(false);
-            Assert.IsType<HomeActivity>(Device.CurrentActivity);
-        }
-
         /// <summary>
         /// The first sign-in offers the fingerprint; the user accepts and touches the sensor.
         /// </summary>
@@ -328,24 +292,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         }
 
         /// <summary>
-        /// The question a new user's first sign-in asks: use the fingerprint from now on?
-        /// </summary>
-        static void AnswerFingerprintQuestion(bool useFingerprint)
-        {
-            Assert.Equal(Strings.BiometricsAskForAndroid, TextOf("messageLabel"));
-            Device.Tap(useFingerprint ? "acceptButton" : "cancelButton");
-        }
-
-        /// <summary>
-        /// The text a view shows: a text view's, or the Text of the app's own button or entry.
-        /// </summary>
-        static string TextOf(string id) => Looper.MainLooper.Invoke(() =>
-        {
-            var view = Device.Find(id);
-            return view?.GetType().GetProperty(nameof(TextView.Text), typeof(string))?.GetValue(view) as string;
-        });
-
-        /// <summary>
         /// The card number of each item in Home's card list, in order.
         /// </summary>
         static string[] CardNumbersShown() => Looper.MainLooper.Invoke(() =>
@@ -355,15 +301,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         static string[] SeededCardEndings(string email) =>
             Seed.Load().Users.Single(user => user.Email == email).Cards.Select(number => number[^4..]).ToArray();
-
-        /// <summary>
-        /// Moves the deadline the session's countdown loop reads each second (null ends the loop without a lock).
-        /// </summary>
-        static void SetSessionExpiry(DateTime? expiry)
-        {
-            var session = ServiceLocator.Get<ISessionService>();
-            session.GetType().GetField("expTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, expiry);
-        }
 
         /// <summary>
         /// AES-CBC with PKCS7, Base64: what Apple's redirect carries for the app's MarketPlaceKey/Iv.

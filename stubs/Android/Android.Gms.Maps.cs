@@ -49,9 +49,6 @@ namespace Android.Gms.Maps
         /// <summary>Host: the map once it has been created (OnCreate), or null.</summary>
         public GoogleMap Map => map;
 
-        /// <summary>Host: whether the map is shown and running (between OnResume and OnPause).</summary>
-        public bool IsResumed { get; private set; }
-
         public void OnCreate(Bundle savedInstanceState)
         {
             map ??= new GoogleMap(this);
@@ -60,15 +57,15 @@ namespace Android.Gms.Maps
             callbacks.ForEach(Deliver);
         }
 
-        public void OnResume() => IsResumed = true;
-
-        public void OnPause() => IsResumed = false;
-
-        public void OnDestroy()
+        public void OnResume()
         {
-            IsResumed = false;
-            waiting.Clear();
         }
+
+        public void OnPause()
+        {
+        }
+
+        public void OnDestroy() => waiting.Clear();
 
         public void OnLowMemory()
         {
@@ -93,8 +90,8 @@ namespace Android.Gms.Maps
     /// </summary>
     public sealed class GoogleMap : Java.Lang.Object
     {
-        public const float MinZoom = 2f;
-        public const float MaxZoom = 21f;
+        const float MinZoom = 2f;
+        const float MaxZoom = 21f;
         const double TileSize = 256;
 
         readonly MapView view;
@@ -128,7 +125,7 @@ namespace Android.Gms.Maps
 
         public Marker AddMarker(MarkerOptions options)
         {
-            var marker = new Marker(this, options.Position, options.Icon);
+            var marker = new Marker(options.Position, options.Icon);
             markers.Add(marker);
             return marker;
         }
@@ -239,8 +236,6 @@ namespace Android.Gms.Maps
         #endregion
 
         #region Projection
-
-        internal void Remove(Marker marker) => markers.Remove(marker);
 
         void CancelAnimation()
         {
@@ -482,11 +477,8 @@ namespace Android.Gms.Maps.Model
 
     public sealed class Marker : Java.Lang.Object
     {
-        readonly GoogleMap map;
-
-        internal Marker(GoogleMap map, LatLng position, BitmapDescriptor icon)
+        internal Marker(LatLng position, BitmapDescriptor icon)
         {
-            this.map = map;
             Position = position;
             Icon = icon;
         }
@@ -499,8 +491,6 @@ namespace Android.Gms.Maps.Model
         public BitmapDescriptor Icon { get; private set; }
 
         public void SetIcon(BitmapDescriptor icon) => Icon = icon;
-
-        public void Remove() => map.Remove(this);
 
         public override string ToString() => $"Marker {Position} tag {Tag}";
     }

@@ -93,7 +93,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.Equal("geo:19.434,-99.137?q=19.434,-99.137", ActivityThread.OutsideAppInFront.Data);
 
             Device.Back();
-            Device.Back();
+            Map.TapMap(19.4400, -99.1300);
             Assert.Empty(ListedEstablishments());
             Device.Back();
             Assert.IsType<HomeActivity>(Device.CurrentActivity);

@@ -114,7 +114,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
 
         private static bool IsValid(ObrivikEntry entry)
         {
-            return !string.IsNullOrEmpty(entry.Text) && entry.Validation != null && entry.Validation(entry.Text).Validation;
+            return entry.IsTextValid;
         }
         #endregion
     }

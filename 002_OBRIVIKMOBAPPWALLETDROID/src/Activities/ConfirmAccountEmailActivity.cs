@@ -41,7 +41,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
         /// <summary>
         /// Read from the text as it is typed, as on the login screen.
         /// </summary>
-        public bool IsUsernameCorrect => !string.IsNullOrEmpty(usernameEntry.Text) && usernameEntry.Validation != null && usernameEntry.Validation(usernameEntry.Text).Validation;
+        public bool IsUsernameCorrect => usernameEntry.IsTextValid;
 
         public bool CanContinue
         {

@@ -41,7 +41,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
         /// <summary>
         /// Read from the text as it is typed, as on the login screen.
         /// </summary>
-        public bool IsUsernameOk => !string.IsNullOrEmpty(usernameEntry.Text) && usernameEntry.Validation != null && usernameEntry.Validation(usernameEntry.Text).Validation;
+        public bool IsUsernameOk => usernameEntry.IsTextValid;
 
         public bool CanRecoveryPassword
         {

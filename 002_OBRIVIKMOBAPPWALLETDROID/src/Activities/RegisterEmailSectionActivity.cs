@@ -42,7 +42,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
         /// Read from the text as it is typed, as on the login screen, so Continue is enabled while
         /// the field still has focus.
         /// </summary>
-        public bool IsEmailOk => !string.IsNullOrEmpty(emailEntry.Text) && emailEntry.Validation != null && emailEntry.Validation(emailEntry.Text).Validation;
+        public bool IsEmailOk => emailEntry.IsTextValid;
 
         public bool CanContinue
         {

@@ -379,6 +379,12 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
 
             State = EditText.IsFocused ? EntryState.Focused : EntryState.Default;
         }
+
+        /// <summary>
+        /// True when the text as typed passes Validation, whether or not the field still has focus.
+        /// </summary>
+        public bool IsTextValid => CanApplyValidation() && Validation(EditText.Text).Validation;
+
         private bool CanApplyValidation()
         {
             return !string.IsNullOrEmpty(EditText.Text) && Validation != null;

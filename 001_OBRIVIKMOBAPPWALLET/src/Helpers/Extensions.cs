@@ -1525,7 +1525,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
                 var response = await service.PostAsync(json, token.Token);
                 return new ApiResponse<string>(response);
             }
-            catch (HttpRequestException httpRequestException)
+            catch (Exception exception) when ((exception as HttpRequestException ?? exception.InnerException) is HttpRequestException httpRequestException)
             {
                 return await HanldeHttpRequestException(httpRequestException, token);
             }
@@ -1559,7 +1559,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
                 var response = await service.GetAsync(@params, token.Token);
                 return new ApiResponse<string>(response);
             }
-            catch (HttpRequestException)
+            catch (Exception exception) when ((exception as HttpRequestException ?? exception.InnerException) is HttpRequestException)
             {
                 // Unlike PostAsync, any HTTP failure maps straight to NoInternet, with no probe
                 // and no tracking. The probe in HanldeHttpRequestException relies on this method

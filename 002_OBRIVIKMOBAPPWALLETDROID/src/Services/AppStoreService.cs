@@ -2,7 +2,10 @@ using System;
 
 using Android.App;
 using Android.Content;
+using Android.Gms.Tasks;
 using Android.OS;
+
+using Xamarin.Google.Android.Play.Core.Review;
 
 using OBRIVIK.MOB.APP.WALLET.Services;
 
@@ -20,7 +23,6 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
         private const string GOOGLE_PLAY_PACKAGE = "com.android.vending";
         private const string HUAWEI_APP_GALLERY_PACKAGE = "com.huawei.appmarket";
         private const string HUAWEI_MANUFACTURER = "HUAWEI";
-        private const string MARKET_LINK = "market://details?id=";
 
         #endregion
 
@@ -60,20 +62,45 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
         #region Methods
 
         /// <summary>
-        /// Opens the app's page in the store that installed it; an app that no store installed has
-        /// nowhere to be reviewed, so nothing happens.
+        /// Asks the store for its in-app review sheet over the current screen; an app that no store
+        /// installed has nowhere to be reviewed, so nothing happens.
         /// </summary>
         public void RequestReviewInApp()
         {
-            if (!IsInstalledCorrectly)
+            if (!IsInstalledCorrectly || WalletApplication.CurrentActivity == null)
             {
                 return;
             }
 
-            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(MARKET_LINK + Context.PackageName));
-            intent.SetPackage(InstallerPackageName);
-            intent.AddFlags(ActivityFlags.NewTask);
-            Context.StartActivity(intent);
+            var manager = ReviewManagerFactory.Create(Context);
+            manager.RequestReviewFlow().AddOnCompleteListener(new ReviewFlowListener(manager, WalletApplication.CurrentActivity));
+        }
+
+        #endregion
+
+        #region ReviewFlowListener
+
+        /// <summary>
+        /// Launches the review flow once the store has answered the request.
+        /// </summary>
+        private class ReviewFlowListener : Java.Lang.Object, IOnCompleteListener
+        {
+            private readonly IReviewManager manager;
+            private readonly Activity activity;
+
+            public ReviewFlowListener(IReviewManager manager, Activity activity)
+            {
+                this.manager = manager;
+                this.activity = activity;
+            }
+
+            public void OnComplete(Task task)
+            {
+                if (task.IsSuccessful && !activity.IsFinishing)
+                {
+                    manager.LaunchReviewFlow(activity, (ReviewInfo)task.Result);
+                }
+            }
         }
 
         #endregion

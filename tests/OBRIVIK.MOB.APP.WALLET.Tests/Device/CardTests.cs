@@ -41,8 +41,11 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         static IStringsService Strings => ServiceLocator.Get<IStringsService>();
 
+        readonly WalletServerFixture server;
+
         public CardJobTests(WalletServerFixture server)
         {
+            this.server = server;
             server.Restart();
             Begin();
         }
@@ -74,6 +77,28 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.Null(Device.Find("LockedToggleButton"));
             Device.Tap("callButton");
             Assert.Equal("tel:5550100100", ActivityThread.OutsideAppInFront?.Data);
+        }
+
+        #endregion
+
+        #region Job 9: balance by SMS without a connection
+
+        /// <summary>
+        /// The server stops (and this machine has no internet for the probe): a refresh keeps the cached cards under
+        /// the no-network banner, and a card's button opens the SMS app to the balance number with its number.
+        /// </summary>
+        [Fact]
+        public void WithoutConnectionCardsOfferTheBalanceBySms()
+        {
+            SignInToHome();
+            server.Stop();
+            Looper.MainLooper.Invoke(() => ((SwipeRefreshLayout)Device.Find("pullToRefresh")).Pull());
+            Assert.True(Device.Wait(Strings.HomeViewCardsNoNetworkError, ShownWithin));
+            Assert.True(Until(() => TextIn(Cell(GROCERIES), Resource.Id.errorButtonText) == Strings.CardErrorNoInternetInstruction));
+            ActivityThread.Tap(Cell(GROCERIES).FindViewById(Resource.Id.errorButton));
+            Assert.True(Until(() => ActivityThread.OutsideAppInFront != null));
+            Assert.Equal("smsto:5550100200", ActivityThread.OutsideAppInFront.Data);
+            Assert.Equal(GROCERIES, ActivityThread.OutsideAppInFront.Extras.GetString("sms_body"));
         }
 
         #endregion
@@ -331,12 +356,15 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.True(Device.Wait(Strings.CardOptionsPopupTitle, ShownWithin));
         }
 
-        /// <summary>Back to Home, which asks for a review on the store's page, and back from that page.</summary>
+        /// <summary>Back to Home, which asks for a review: the store's sheet, the first time in a run, is closed.</summary>
         static void LeaveDetail()
         {
             Device.Back();
-            Assert.StartsWith("market://details", ActivityThread.OutsideAppInFront?.Data);
-            Device.Back();
+            if (Device.CurrentDialog != null)
+            {
+                Device.Back();
+            }
+            Assert.True(OnHome());
         }
 
         static void AcceptAlert(string message)

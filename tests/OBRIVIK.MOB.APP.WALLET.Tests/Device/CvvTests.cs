@@ -167,10 +167,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Device.Back();
             Assert.Equal(cvv, TextOf("cvvLabel"));
 
-            // Leaving a shown CVV asks for a review in the store.
+            // Leaving a shown CVV asks for a review: the store shows its sheet over the card.
             Device.Back();
             Assert.IsType<CardDetailActivity>(Device.CurrentActivity);
-            Assert.Contains("market://details", Device.Screen());
+            Assert.Contains("[ReviewSheet over the activity]", Device.Screen());
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         }
 
         [Fact]
-        public void CvvWithTheServerDownShowsTheServerError()
+        public void CvvWithTheServerDownShowsTheNoNetworkError()
         {
             NavigateToCard(ENROLLED_CARD);
             server.Stop();
@@ -203,7 +203,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Device.Tap(Strings.CvvButton);
 
             Assert.IsType<ErrorActivity>(Device.CurrentActivity);
-            Assert.Equal(Strings.ErrorViewNoServerError, TextOf("errorMessageLabel"));
+            Assert.Equal(Strings.ErrorViewNoNetworkError, TextOf("errorMessageLabel"));
         }
 
         #endregion

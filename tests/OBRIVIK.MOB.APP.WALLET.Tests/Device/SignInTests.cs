@@ -124,14 +124,14 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         }
 
         [Fact]
-        public void SignInWithTheServerStoppedShowsTheErrorScreenAndRetrySignsIn()
+        public void SignInWithTheServerStoppedShowsTheNoNetworkScreenAndRetrySignsIn()
         {
             OpenLogin();
             server.Stop();
             SignIn(ANA_EMAIL, ANA_PASSWORD);
 
             Assert.IsType<ErrorActivity>(Device.CurrentActivity);
-            Assert.Equal(Strings.ErrorViewNoServerError, TextOf("errorMessageLabel"));
+            Assert.Equal(Strings.ErrorViewNoNetworkError, TextOf("errorMessageLabel"));
 
             server.Restart();
             Device.Tap("retryButton");

@@ -3,13 +3,17 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
+using AndroidX.Core.App;
 
+using OBRIVIK.MOB.APP.WALLET.DROID.Activities;
 using OBRIVIK.MOB.APP.WALLET.DROID.Helpers;
 using OBRIVIK.MOB.APP.WALLET.DROID.Services;
 using OBRIVIK.MOB.APP.WALLET.Enums;
+using OBRIVIK.MOB.APP.WALLET.Models;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using Plugin.IntercomService;
 
@@ -24,6 +28,12 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID
     [Application]
     public class WalletApplication : Application, Application.IActivityLifecycleCallbacks
     {
+        #region Constants
+
+        private const string NOTIFICATION_CHANNEL_ID = "notifications";
+
+        #endregion
+
         #region Properties
 
         /// <summary>
@@ -82,6 +92,37 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID
             FacebookHelper.PrepareFacebook(this);
 
             App.Init(RegisterPlatformServices);
+
+            ServiceLocator.Get<IRemoteNotificationService>().ShowNativeNotification = ShowNativeNotification;
+        }
+
+        /// <summary>
+        /// Posts a push in the notification tray; tapping it opens the splash screen with the push's
+        /// extras, as a push tapped while the app is in the background does.
+        /// </summary>
+        private void ShowNativeNotification(NotificationDto notification)
+        {
+            var intent = new Intent(this, typeof(SplashActivity));
+            intent.PutExtra(RemoteNotificationService.KEY_TITLE, notification.Title);
+            intent.PutExtra(RemoteNotificationService.KEY_BODY, notification.Body);
+            intent.PutExtra(RemoteNotificationService.KEY_URL, notification.Url?.ToString());
+            intent.PutExtra(RemoteNotificationService.KEY_IMAGE, notification.Multimedia);
+            var pendingIntent = PendingIntent.GetActivity(this, notification.Identifier, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
+
+            var notificationManager = (NotificationManager)GetSystemService(NotificationService);
+            // Channels exist from Android 8; the app supports Android 6.
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+            {
+                notificationManager.CreateNotificationChannel(new NotificationChannel(NOTIFICATION_CHANNEL_ID, ServiceLocator.Get<IStringsService>().AppName, NotificationImportance.High));
+            }
+
+            var builder = new NotificationCompat.Builder(this, NOTIFICATION_CHANNEL_ID)
+                .SetSmallIcon(Resource.Drawable.ic_notifications)
+                .SetContentTitle(notification.Title)
+                .SetContentText(notification.Body)
+                .SetAutoCancel(true)
+                .SetContentIntent(pendingIntent);
+            notificationManager.Notify(notification.Identifier, builder.Build());
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
 // Stand-in for Android.App (Mono.Android): the application, activities, dialogs and the device's activity
 // manager (ActivityThread). ActivityThread runs the app on the main thread as Android does: it creates the
 // Application subclass, starts activities and runs their lifecycle, keeps the windows on screen (activities,
-// dialogs, popups) and keeps what the app opened outside itself (browser, store, phone, e-mail...).
+// dialogs, popups) and keeps what the app opened outside itself (browser, store, phone, e-mail...). The
+// NotificationManager keeps the notification tray; a tapped notification sends its PendingIntent.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +41,13 @@ namespace Android.App
         public LaunchMode LaunchMode { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public Android.Views.SoftInput WindowSoftInputMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public bool Exported { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -115,6 +123,18 @@ namespace Android.App
             void OnActivityStopped(Activity activity);
             void OnActivitySaveInstanceState(Activity activity, Bundle outState);
             void OnActivityDestroyed(Activity activity);
+        }
+    }
+
+    #endregion
+
+    #region Service
+
+    /// <summary>A component of the app that runs without a screen (created by the system for the intents it takes).</summary>
+    public class Service : ContextWrapper
+    {
+        public Service() : base(ActivityThread.Application)
+        {
         }
     }
 
@@ -514,9 +534,11 @@ namespace Android.App
 
     #region System services
 
-    /// <summary>The notification tray of this app.</summary>
+    /// <summary>The notification tray of this app: what is posted stays there until the app cancels it or the user taps it.</summary>
     public class NotificationManager : Java.Lang.Object
     {
+        static readonly List<Notification> tray = new List<Notification>();
+
         internal NotificationManager()
         {
         }
@@ -524,7 +546,103 @@ namespace Android.App
         /// <summary>How many times the app cleared its notifications.</summary>
         public int CancelAllCount { get; private set; }
 
-        public void CancelAll() => CancelAllCount++;
+        /// <summary>The notifications in the tray, newest first.</summary>
+        public static IReadOnlyList<Notification> Tray
+        {
+            get { lock (tray) return tray.ToList(); }
+        }
+
+        public void CancelAll()
+        {
+            CancelAllCount++;
+            Clear();
+        }
+
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+        }
+
+        /// <summary>Posts a notification; one already posted with the same id is replaced.</summary>
+        public void Notify(int id, Notification notification)
+        {
+            notification.Id = id;
+            lock (tray)
+            {
+                tray.RemoveAll(shown => shown.Id == id);
+                tray.Insert(0, notification);
+            }
+        }
+
+        /// <summary>The user taps a notification: its content intent is sent and, when it cancels itself, it leaves the tray.</summary>
+        public static void Tap(Notification notification)
+        {
+            if (notification.AutoCancel)
+                lock (tray) tray.Remove(notification);
+            notification.ContentIntent?.Send();
+        }
+
+        internal static void Clear()
+        {
+            lock (tray) tray.Clear();
+        }
+    }
+
+    /// <summary>A notification as the tray shows it: its title and text, and what tapping it does.</summary>
+    public class Notification : Java.Lang.Object
+    {
+        internal Notification(string title, string text, PendingIntent contentIntent, bool autoCancel)
+        {
+            Title = title;
+            Text = text;
+            ContentIntent = contentIntent;
+            AutoCancel = autoCancel;
+        }
+
+        internal int Id { get; set; }
+        public string Title { get; }
+        public string Text { get; }
+        public PendingIntent ContentIntent { get; }
+        internal bool AutoCancel { get; }
+
+        public override string ToString() => $"{Title}: {Text}";
+    }
+
+    public enum NotificationImportance
+    {
+        Default = 3,
+        High = 4,
+    }
+
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance)
+        {
+        }
+    }
+
+    [Flags]
+    public enum PendingIntentFlags
+    {
+        Immutable = 0x04000000,
+        UpdateCurrent = 0x08000000,
+    }
+
+    /// <summary>An intent the system sends later on the app's behalf (e.g. when its notification is tapped).</summary>
+    public class PendingIntent : Java.Lang.Object
+    {
+        readonly Context context;
+        readonly Intent intent;
+
+        PendingIntent(Context context, Intent intent)
+        {
+            this.context = context;
+            this.intent = new Intent(intent);
+        }
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent);
+
+        /// <summary>Starts the activity from outside the app's screens, so in a new task as the system does.</summary>
+        public void Send() => ActivityThread.StartActivity(context, new Intent(intent).AddFlags(ActivityFlags.NewTask), null);
     }
 
     /// <summary>The lock screen: this device has a secure lock (PIN) set.</summary>
@@ -770,6 +888,7 @@ namespace Android.App
             }
             Application = application;
             application.OnCreate();
+            Firebase.Messaging.CloudMessaging.OnAppStarted();
         }
 
         #endregion
@@ -887,6 +1006,7 @@ namespace Android.App
             CloseApp();
             Application = null;
             SharedPreferences.DeleteAll();
+            NotificationManager.Clear();
             lock (gate)
             {
                 grantedPermissions.Clear();

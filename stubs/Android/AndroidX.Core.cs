@@ -49,3 +49,49 @@ namespace AndroidX.Core.Hardware.Fingerprint
         public bool HasEnrolledFingerprints => Android.Hardware.FingerprintSensor.HasEnrolledFingerprints;
     }
 }
+
+namespace AndroidX.Core.App
+{
+    public static class NotificationCompat
+    {
+        /// <summary>Builds a notification for the tray from what the app sets.</summary>
+        public class Builder : Java.Lang.Object
+        {
+            string title, text;
+            Android.App.PendingIntent contentIntent;
+            bool autoCancel;
+
+            public Builder(Context context, string channelId)
+            {
+            }
+
+            public Builder SetSmallIcon(int icon) => this;
+
+            public Builder SetContentTitle(string title)
+            {
+                this.title = title;
+                return this;
+            }
+
+            public Builder SetContentText(string text)
+            {
+                this.text = text;
+                return this;
+            }
+
+            public Builder SetContentIntent(Android.App.PendingIntent intent)
+            {
+                contentIntent = intent;
+                return this;
+            }
+
+            public Builder SetAutoCancel(bool autoCancel)
+            {
+                this.autoCancel = autoCancel;
+                return this;
+            }
+
+            public Android.App.Notification Build() => new Android.App.Notification(title, text, contentIntent, autoCancel);
+        }
+    }
+}

@@ -1,7 +1,7 @@
 // Stand-in for the phone's screen and the user's finger: the C# side of the device host. It starts the wallet app
 // on the Android stand-in (ActivityThread), finds views of the top window by their Resource.Id name or by their
-// text, taps, types, presses back, touches the fingerprint sensor and writes the top window out as text. Tests and
-// the console host (Program.cs) drive the app through it.
+// text, taps, types, presses back, touches the fingerprint sensor, gets pushes and taps them in the notification tray,
+// and writes the top window and the tray out as text. Tests and the console host (Program.cs) drive the app through it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,6 +124,27 @@ namespace DeviceHost
             Settle();
         }
 
+        /// <summary>A push notification arrives from the wallet's push server (title, body and, when given, a link).</summary>
+        public static void Push(string title, string body, string url = null)
+        {
+            var data = new Dictionary<string, string> { ["title"] = title, ["body"] = body };
+            if (url != null)
+            {
+                data["url"] = url;
+            }
+
+            Firebase.Messaging.CloudMessaging.Send(title, body, data);
+            Settle();
+        }
+
+        /// <summary>Taps the newest notification with this title in the notification tray.</summary>
+        public static void TapNotification(string title)
+        {
+            NotificationManager.Tap(NotificationManager.Tray.FirstOrDefault(notification => notification.Title == title)
+                ?? throw new InvalidOperationException($"No notification \"{title}\" in the tray"));
+            Settle();
+        }
+
         /// <summary>Waits until a view with this id name or text is shown; false when the time is up first.</summary>
         public static bool Wait(string idOrText, TimeSpan timeout)
         {
@@ -164,6 +185,11 @@ namespace DeviceHost
                 }
 
                 Describe(window.DecorView, 1, null, screen);
+            }
+
+            foreach (var notification in NotificationManager.Tray)
+            {
+                screen.AppendLine($"tray: {notification}");
             }
 
             return screen.ToString();

@@ -1,6 +1,7 @@
 // Stand-in for the phone the wallet app runs on (its screen and touch): a console program that launches the app on
 // the Android stand-in and reads one command per line from standard input, printing the top window after each:
 //   screen | tap <id or text> | type <id> <text> | back | touch (fingerprint) | wait <id or text> [seconds] | quit
+//   push <title>; <body>[; <url>] (a push notification arrives) | notification <title> (taps it in the tray)
 // The installing store is left unknown, as for a side-loaded install, so a plain start stops at the bad-installation
 // alert.
 using System;
@@ -14,7 +15,7 @@ namespace DeviceHost
     {
         private const int DEFAULT_WAIT_SECONDS = 10;
 
-        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | quit";
+        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | push <title>; <body>[; <url>] | notification <title> | quit";
 
         public static int Main()
         {
@@ -54,6 +55,13 @@ namespace DeviceHost
                             break;
                         case "wait":
                             Wait(argument);
+                            break;
+                        case "push":
+                            string[] push = argument.Split(';', StringSplitOptions.TrimEntries);
+                            Device.Push(push[0], push.Length > 1 ? push[1] : string.Empty, push.Length > 2 ? push[2] : null);
+                            break;
+                        case "notification":
+                            Device.TapNotification(argument);
                             break;
                         case "quit":
                             return 0;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -13,7 +12,6 @@ using Android.Webkit;
 using Android.Widget;
 using OBRIVIK.MOB.APP.WALLET.DROID.Activities;
 using OBRIVIK.MOB.APP.WALLET.DROID.Controls;
-using OBRIVIK.MOB.APP.WALLET.Enums;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using OBRIVIK.MOB.APP.WALLET.Tests.Server;
 using Xunit;
@@ -235,8 +233,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         public void ANotificationIsReadItsLinkOpensOutsideAndItIsDeleted()
         {
             SignInToHome();
-            Receive("Spring deals", "Save at the market", OUTSIDE_LINK);
-            Receive("Your balance", "Your card was loaded", null);
+            Device.Push("Spring deals", "Save at the market", OUTSIDE_LINK);
+            Device.Push("Your balance", "Your card was loaded");
 
             Device.Tap("toolbarCloseButton");
             Assert.IsType<NotificationsActivity>(Device.CurrentActivity);
@@ -253,6 +251,18 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.IsType<NotificationsActivity>(Device.CurrentActivity);
             Assert.Null(Device.Find("Spring deals"));
             Assert.NotNull(Device.Find("Your balance"));
+        }
+
+        [Fact]
+        public void APushInTheForegroundIsShownInNotifications()
+        {
+            SignInToHome();
+            Device.Push("Card loaded", "Your card was loaded");
+            Assert.Contains(NotificationManager.Tray, notification => notification.Title == "Card loaded");
+
+            Device.Tap("toolbarCloseButton");
+            Assert.IsType<NotificationsActivity>(Device.CurrentActivity);
+            Assert.NotNull(Device.Find("Card loaded"));
         }
 
         [Fact]
@@ -357,12 +367,6 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
                 ? new string[0]
                 : list.Children.Select(item => item.FindViewById<TextView>(labelViewId).Text).ToArray();
         });
-
-        /// <summary>
-        /// A push as the messaging service hands it to the app while the app runs in the background.
-        /// </summary>
-        static void Receive(string title, string body, string url) => ServiceLocator.Get<IRemoteNotificationService>().OnReceived(
-            new Dictionary<string, string> { ["title"] = title, ["body"] = body, ["url"] = url }, AppStatus.InBackground);
 
         /// <summary>
         /// The extras of the intent a tapped push starts the app with.

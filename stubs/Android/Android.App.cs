@@ -578,7 +578,33 @@ namespace Android.App
         public string[] Permissions { get; }
         public int RequestCode { get; }
 
+        /// <summary>The system's dialog that asks the user, once shown.</summary>
+        internal PermissionDialog Dialog { get; set; }
+
         public override string ToString() => string.Join(", ", Permissions);
+    }
+
+    /// <summary>The system's permission dialog over the app: its message, Allow and Deny; back denies.</summary>
+    public sealed class PermissionDialog : Dialog
+    {
+        readonly PermissionRequest request;
+
+        internal PermissionDialog(PermissionRequest request) : base(request.Activity)
+        {
+            this.request = request;
+            SetCancelable(false);
+            var layout = new LinearLayout(Context) { Orientation = Orientation.Vertical };
+            layout.AddView(new TextView(Context) { Text = $"Allow {ActivityThread.PackageName} to use {string.Join(", ", request.Permissions.Select(p => p.Substring(p.LastIndexOf('.') + 1)))}?" });
+            foreach (bool allow in new[] { true, false })
+            {
+                var button = new Button(Context) { Text = allow ? "Allow" : "Deny" };
+                button.Click += (sender, e) => ActivityThread.AnswerPermissionRequest(request, allow);
+                layout.AddView(button);
+            }
+            SetContentView(layout);
+        }
+
+        public override void OnBackPressed() => ActivityThread.AnswerPermissionRequest(request, false);
     }
 
     /// <summary>
@@ -862,6 +888,13 @@ namespace Android.App
         });
 
         /// <summary>
+        /// The home key: the launcher's home screen comes in front and the app goes to the background (its top
+        /// activity pauses and stops).
+        /// </summary>
+        public static void PressHome() => Looper.MainLooper.Invoke(() => ShowOutsideApp(new OpenedIntent(
+            new Intent(Intent.ActionMain).AddCategory(Intent.CategoryHome), new ComponentName("com.android.launcher", "com.android.launcher.Launcher"))));
+
+        /// <summary>
         /// Closes the app as swiping it away from the recent apps does: every activity is finished (on the main
         /// thread, top first). The process, and so the Application object and static state, stays.
         /// </summary>
@@ -1096,12 +1129,15 @@ namespace Android.App
         }
 
         /// <summary>
-        /// The back key (on the main thread): another app in front is left (back to this app), a dialog on top is
-        /// cancelled when cancelable, a popup dismissed, else the current activity's OnBackPressed runs.
+        /// The back key (on the main thread): nothing on the home screen; another app in front is left (back to this
+        /// app), a dialog on top is cancelled when cancelable, a popup dismissed, else the current activity's
+        /// OnBackPressed runs.
         /// </summary>
         public static void PressBack() => Looper.MainLooper.Invoke(() =>
         {
             var window = TopWindow;
+            if (OutsideAppInFront?.Intent.Categories?.Contains(Intent.CategoryHome) == true)
+                return;
             if (OutsideAppInFront != null)
             {
                 OutsideAppInFront = null;
@@ -1222,20 +1258,29 @@ namespace Android.App
             lock (gate)
                 permissionRequests.Add(request);
             PermissionRequested?.Invoke(null, request);
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                if (PendingPermissionRequests.Contains(request))
+                    (request.Dialog = new PermissionDialog(request)).Show();
+            });
         }
 
         /// <summary>The user's answer to the oldest pending permission request: allow or deny all it asks.</summary>
-        public static void AnswerPermissionRequest(bool allow)
+        public static void AnswerPermissionRequest(bool allow) =>
+            AnswerPermissionRequest(PendingPermissionRequests.FirstOrDefault() ?? throw new InvalidOperationException("No permission request is pending"), allow);
+
+        /// <summary>The user's answer to a permission request (its dialog closes): allow or deny all it asks.</summary>
+        internal static void AnswerPermissionRequest(PermissionRequest request, bool allow)
         {
-            PermissionRequest request;
             lock (gate)
             {
-                request = permissionRequests.FirstOrDefault() ?? throw new InvalidOperationException("No permission request is pending");
-                permissionRequests.RemoveAt(0);
+                if (!permissionRequests.Remove(request))
+                    return;
                 if (allow)
                     foreach (var permission in request.Permissions)
                         grantedPermissions.Add(permission);
             }
+            request.Dialog?.Dismiss();
             var results = request.Permissions.Select(permission => CheckPermission(permission)).ToArray();
             new Handler(Looper.MainLooper).Post(() => request.Activity.OnRequestPermissionsResult(request.RequestCode, request.Permissions, results));
         }

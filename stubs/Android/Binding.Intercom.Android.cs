@@ -1,6 +1,10 @@
 // Stand-in for the Intercom chat SDK's Android binding (Binding.Intercom.Android): keeps what the app gives it
 // (app key and id, the registered user, launcher visibility, whether the messenger is shown), talks to no service.
+// Its messenger is a window over the app that names who chats (the identified user or an anonymous visitor), closed
+// by back.
 using Android.App;
+using Android.OS;
+using Android.Widget;
 using Binding.Intercom.Android.Identity;
 
 namespace Binding.Intercom.Android
@@ -11,6 +15,7 @@ namespace Binding.Intercom.Android
         public static readonly int Gone = 8;
 
         static Intercom client;
+        Messenger messenger;
 
         public static Application Application { get; private set; }
         public static string ApiKey { get; private set; }
@@ -45,13 +50,30 @@ namespace Binding.Intercom.Android
 
         public void SetLauncherVisibility(int visibility) => LauncherVisibility = visibility;
 
-        public void DisplayMessenger() => MessengerShown = true;
+        /// <summary>Shows the messenger over the current activity (on the main thread); it is shown until closed.</summary>
+        public void DisplayMessenger()
+        {
+            MessengerShown = true;
+            new Handler(Looper.MainLooper).Post(() => (messenger = new Messenger(this)).Show());
+        }
 
         public void Logout()
         {
             User = null;
             IsUnidentified = false;
             MessengerShown = false;
+            messenger?.Dismiss();
+        }
+
+        /// <summary>The messenger's window: who chats, over the app.</summary>
+        public sealed class Messenger : Dialog
+        {
+            internal Messenger(Intercom intercom) : base(ActivityThread.CurrentActivity)
+            {
+                var user = intercom.User;
+                SetContentView(new TextView(Context) { Text = user == null ? "Messenger: chatting as an anonymous visitor" : $"Messenger: chatting as {user.UserAttributes?.Name} ({user.Email})" });
+                DismissEvent += (sender, e) => intercom.MessengerShown = false;
+            }
         }
     }
 }

@@ -29,6 +29,13 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
 
         public byte[] Iv { get; private set; }
 
+        /// <summary>The issuer's page Apple's sign-in returns to (LoginAppleRedirectUrl).</summary>
+        public Uri AppleRedirectUrl { get; private set; }
+
+        public byte[] MarketPlaceKey { get; private set; }
+
+        public byte[] MarketPlaceIv { get; private set; }
+
         #endregion
 
         #region Methods
@@ -47,7 +54,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             {
                 Endpoint = new Uri((string)section["WalletApiEndpoint"]),
                 Key = Convert.FromBase64String((string)section["Key"]),
-                Iv = Convert.FromBase64String((string)section["Iv"])
+                Iv = Convert.FromBase64String((string)section["Iv"]),
+                AppleRedirectUrl = new Uri((string)section["LoginAppleRedirectUrl"]),
+                MarketPlaceKey = Convert.FromBase64String((string)section["MarketPlaceKey"]),
+                MarketPlaceIv = Convert.FromBase64String((string)section["MarketPlaceIv"])
             };
         }
 

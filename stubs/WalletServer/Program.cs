@@ -1,9 +1,13 @@
 // Stand-in for the wallet backend the app talks to (the service behind WalletApiEndpoint, answering
 // "POST /<Method>" with {"value","version"} and replying {"<Method>Result": "<encrypted JSON>"}). It keeps its
-// users, cards, codes and ratings in memory, seeded from seed.json, and prints the e-mails it would send.
+// users, cards, codes and ratings in memory, seeded from seed.json, and prints the e-mails it would send. It also
+// stands in for the issuer's page behind LoginAppleRedirectUrl: at start it prints, for each Apple-linked account,
+// the success address that page sends the browser to after Apple's sign-in.
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -19,6 +23,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
         #region Constants
 
         const string RESULT_SUFFIX = "Result";
+        const string APPLE_SUCCESS_PATH = "/Account/AppleSuccessRedirect?data=";
 
         #endregion
 
@@ -31,6 +36,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
         {
             var app = Start(args.FirstOrDefault());
             Console.WriteLine($"Wallet server listening on {app.Urls.FirstOrDefault()} (Ctrl+C to stop).");
+            PrintAppleSuccessAddresses(WalletSettings.Load());
             app.WaitForShutdown();
         }
 
@@ -55,6 +61,21 @@ namespace OBRIVIK.MOB.APP.WALLET.Server
             app.MapPost(basePath + "/{method}", (string method, HttpRequest request) => AnswerAsync(method, request, envelope, state));
             app.Start();
             return app;
+        }
+
+        /// <summary>
+        /// The address the issuer's page sends the browser to after Apple's sign-in of each Apple-linked account: its
+        /// Apple id encrypted with the marketplace key and IV, as the app decrypts it.
+        /// </summary>
+        static void PrintAppleSuccessAddresses(WalletSettings settings)
+        {
+            foreach (var account in Seed.Load().Users.Where(x => !string.IsNullOrEmpty(x.AppleIdentifier)))
+            {
+                using var aes = Aes.Create();
+                aes.Key = settings.MarketPlaceKey;
+                var data = Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(account.AppleIdentifier), settings.MarketPlaceIv, PaddingMode.PKCS7));
+                Console.WriteLine($"Apple sign-in of {account.Email} returns to: {new Uri(settings.AppleRedirectUrl, APPLE_SUCCESS_PATH + Uri.EscapeDataString(data)).AbsoluteUri}");
+            }
         }
 
         /// <summary>

@@ -9,11 +9,16 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
+using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Hardware;
+using Android.Locations;
 using Android.OS;
 using Android.Text.Method;
 using Android.Views;
+using Android.Webkit;
 using Android.Widget;
 
 namespace DeviceHost
@@ -124,6 +129,57 @@ namespace DeviceHost
             Settle();
         }
 
+        /// <summary>Presses the home key: the home screen comes in front and the app goes to the background.</summary>
+        public static void Home()
+        {
+            ActivityThread.PressHome();
+            Settle();
+        }
+
+        /// <summary>The device gets a location (a GPS fix) here.</summary>
+        public static void SetLocation(double latitude, double longitude)
+        {
+            LocationManager.SetLocation(latitude, longitude);
+            Settle();
+        }
+
+        /// <summary>Taps the shown map's marker with this number (from 1, as the screen lists them).</summary>
+        public static void TapMarker(int number)
+        {
+            var map = RequireShown<MapView>().Map;
+            map.TapMarker(map.Markers.ElementAtOrDefault(number - 1) ?? throw new ArgumentException($"The map has no marker {number}"));
+            Settle();
+        }
+
+        /// <summary>Drags the shown map until this point is at its centre.</summary>
+        public static void DragMap(double latitude, double longitude)
+        {
+            RequireShown<MapView>().Map.Drag(latitude, longitude);
+            Settle();
+        }
+
+        /// <summary>The shown browser's page sends it to this address (a link or a redirect), through the app's checks.</summary>
+        public static void FollowLink(string url)
+        {
+            RequireShown<WebView>().FollowLink(url);
+            Settle();
+        }
+
+        private static T RequireShown<T>() where T : View => Looper.MainLooper.Invoke(() =>
+            ActivityThread.TopWindow == null ? null : Shown(ActivityThread.TopWindow.DecorView).OfType<T>().FirstOrDefault())
+            ?? throw new InvalidOperationException($"No {typeof(T).Name} shown");
+
+        /// <summary>What a browser or a map shows: the browser's address; the map's centre and zoom, then its markers, numbered.</summary>
+        private static string Shows(View view, int depth) => view switch
+        {
+            WebView browser => $" at {browser.Url}",
+            MapView { Map: GoogleMap map } => $" centred on {Point(map.CameraPosition.Target)} zoom {map.CameraPosition.Zoom:0.#}"
+                + string.Concat(map.Markers.Select((marker, index) => $"\n{new string(' ', depth * 2 + 2)}marker {index + 1} at {Point(marker.Position)} tag {marker.Tag}")),
+            _ => string.Empty,
+        };
+
+        private static string Point(LatLng point) => FormattableString.Invariant($"{point.Latitude:0.####},{point.Longitude:0.####}");
+
         /// <summary>Waits until a view with this id name or text is shown; false when the time is up first.</summary>
         public static bool Wait(string idOrText, TimeSpan timeout)
         {
@@ -152,7 +208,11 @@ namespace DeviceHost
             var activity = CurrentActivity;
             var window = ActivityThread.TopWindow;
             screen.AppendLine(activity == null ? "(app closed)" : $"[{activity.GetType().Name}]");
-            if (ActivityThread.OutsideAppInFront is OpenedIntent outside)
+            if (ActivityThread.OutsideAppInFront?.Intent.Categories?.Contains(Intent.CategoryHome) == true)
+            {
+                screen.AppendLine("home screen (the app in the background)");
+            }
+            else if (ActivityThread.OutsideAppInFront is OpenedIntent outside)
             {
                 screen.AppendLine($"opened outside the app: {outside}");
             }
@@ -250,12 +310,13 @@ namespace DeviceHost
             string text = TextOf(view);
             bool? isChecked = CheckedOf(view);
             bool hasText = !string.IsNullOrEmpty(text) && text != parentText;
-            if (name != null || hasText || isChecked != null)
+            string shows = Shows(view, depth);
+            if (name != null || hasText || isChecked != null || shows.Length > 0)
             {
                 string hint = view is EditText field && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) ? $" hint \"{field.Hint}\"" : string.Empty;
                 string state = isChecked == null ? string.Empty : isChecked.Value ? " [checked]" : " [unchecked]";
                 string disabled = view.Enabled ? string.Empty : " (disabled)";
-                screen.AppendLine($"{new string(' ', depth * 2)}{(name == null ? string.Empty : name + " ")}{view.GetType().Name}{(hasText ? $" \"{text}\"" : string.Empty)}{hint}{state}{disabled}");
+                screen.AppendLine($"{new string(' ', depth * 2)}{(name == null ? string.Empty : name + " ")}{view.GetType().Name}{(hasText ? $" \"{text}\"" : string.Empty)}{hint}{state}{disabled}{shows}");
                 depth++;
                 parentText = string.IsNullOrEmpty(text) ? parentText : text;
             }

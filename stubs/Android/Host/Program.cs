@@ -1,6 +1,7 @@
 // Stand-in for the phone the wallet app runs on (its screen and touch): a console program that launches the app on
 // the Android stand-in and reads one command per line from standard input, printing the top window after each:
 //   screen | tap <id or text> | type <id> <text> | back | touch (fingerprint) | wait <id or text> [seconds] | quit
+//   open (the app's icon) | home | location <lat> <lng> | marker <n> | map <lat> <lng> (drag) | link <address>
 // The installing store is left unknown, as for a side-loaded install, so a plain start stops at the bad-installation
 // alert.
 using System;
@@ -14,7 +15,7 @@ namespace DeviceHost
     {
         private const int DEFAULT_WAIT_SECONDS = 10;
 
-        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | quit";
+        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | quit | open | home | location <lat> <lng> | marker <n> | map <lat> <lng> | link <address>";
 
         public static int Main()
         {
@@ -57,6 +58,24 @@ namespace DeviceHost
                             break;
                         case "quit":
                             return 0;
+                        case "open":
+                            Device.Launch();
+                            break;
+                        case "home":
+                            Device.Home();
+                            break;
+                        case "location":
+                            Device.SetLocation(Number(argument, 0), Number(argument, 1));
+                            break;
+                        case "marker":
+                            Device.TapMarker((int)Number(argument, 0));
+                            break;
+                        case "map":
+                            Device.DragMap(Number(argument, 0), Number(argument, 1));
+                            break;
+                        case "link":
+                            Device.FollowLink(argument);
+                            break;
                         default:
                             Console.WriteLine(USAGE);
                             break;
@@ -73,6 +92,11 @@ namespace DeviceHost
 
             return 0;
         }
+
+        /// <summary>The argument's word at this index as a number (invariant culture).</summary>
+        private static double Number(string argument, int index) =>
+            double.TryParse(argument.Split(' ', StringSplitOptions.RemoveEmptyEntries).ElementAtOrDefault(index), NumberStyles.Float, CultureInfo.InvariantCulture, out double number)
+                ? number : throw new ArgumentException($"\"{argument}\" is not the numbers the command needs");
 
         /// <summary>"wait &lt;id or text&gt; [seconds]": the last word is the time when it is a number.</summary>
         private static void Wait(string argument)

@@ -128,7 +128,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             using var aes = Aes.Create();
             aes.Key = Convert.FromBase64String(environment.MarketPlaceKey);
             string data = Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(LEO_APPLE_IDENTIFIER), Convert.FromBase64String(environment.MarketPlaceIv)));
-            ((WebView)Device.Find("webView")).FollowLink(new Uri(environment.LoginAppleRedirectUrl, "/Account/AppleSuccessRedirect?data=" + Uri.EscapeDataString(data)).ToString(), isRedirect: true);
+            Device.FollowLink(new Uri(environment.LoginAppleRedirectUrl, "/Account/AppleSuccessRedirect?data=" + Uri.EscapeDataString(data)).ToString());
             Assert.True(Device.Wait(Strings.BiometricsAskForAndroid, ShownWithin));
             AnswerFingerprintQuestion(false);
             Device.Tap(Strings.HomeViewItemMore);
@@ -296,6 +296,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Device.Back();
             Device.Tap(Strings.MoreViewItemHelpCenter);
             Assert.True(Intercom.Client().MessengerShown);
+            Device.Back();
             Device.Back();
 
             Device.Tap(Strings.MoreViewLegalSection);

@@ -286,7 +286,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             using var aes = Aes.Create();
             aes.Key = Convert.FromBase64String(environment.MarketPlaceKey);
             var data = Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(LEO_APPLE_IDENTIFIER), Convert.FromBase64String(environment.MarketPlaceIv)));
-            ((WebView)Device.Find("webView")).FollowLink(new Uri(environment.LoginAppleRedirectUrl, "/Account/AppleSuccessRedirect?data=" + Uri.EscapeDataString(data)).ToString(), isRedirect: true);
+            Device.FollowLink(new Uri(environment.LoginAppleRedirectUrl, "/Account/AppleSuccessRedirect?data=" + Uri.EscapeDataString(data)).ToString());
             Assert.True(Device.Wait(Strings.BiometricsAskForAndroid, ShownWithin));
             AnswerFingerprintQuestion(false);
             Device.Tap(Strings.PlasticLessCardActivateButton);

@@ -77,7 +77,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.Equal(Strings.AlertLocationTitle, TextOf("toolbarTitleLabel"));
             Device.Tap("acceptButton");
             Assert.Equal("android.permission.ACCESS_FINE_LOCATION", ActivityThread.PendingPermissionRequests.Single().ToString());
-            ActivityThread.AnswerPermissionRequest(true);
+            Device.Tap("Allow");
 
             Assert.True(Device.Wait("establishmentListButton", ShownWithin));
             Assert.IsType<MapActivity>(Device.CurrentActivity);
@@ -106,7 +106,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             LocationManager.SetProviderEnabled(LocationManager.GpsProvider, false);
             OpenMap();
             Device.Tap("acceptButton");
-            ActivityThread.AnswerPermissionRequest(true);
+            Device.Tap("Allow");
 
             Assert.True(Device.Wait(Strings.AlertGpsTitle, ShownWithin));
             Device.Tap("acceptButton");
@@ -205,7 +205,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Device.Tap(Strings.HomeViewItemDeals);
             Assert.Equal(Strings.AlertLocationTitle, TextOf("toolbarTitleLabel"));
             Device.Tap("acceptButton");
-            ActivityThread.AnswerPermissionRequest(false);
+            Device.Tap("Deny");
 
             Assert.True(Device.Wait("webView", ShownWithin));
             Assert.IsType<WebViewActivity>(Device.CurrentActivity);
@@ -306,7 +306,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         {
             OpenMap();
             Device.Tap("acceptButton");
-            ActivityThread.AnswerPermissionRequest(false);
+            Device.Tap("Deny");
             Assert.True(Device.Wait("establishmentListButton", ShownWithin));
             Assert.IsType<MapActivity>(Device.CurrentActivity);
         }

@@ -253,7 +253,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.StartsWith(appleSignIn, Looper.MainLooper.Invoke(() => browser.Url));
 
             string data = Encrypt(LEO_APPLE_IDENTIFIER, environment.MarketPlaceKey, environment.MarketPlaceIv);
-            browser.FollowLink(new Uri(environment.LoginAppleRedirectUrl, "/Account/AppleSuccessRedirect?data=" + Uri.EscapeDataString(data)).ToString(), isRedirect: true);
+            Device.FollowLink(new Uri(environment.LoginAppleRedirectUrl, "/Account/AppleSuccessRedirect?data=" + Uri.EscapeDataString(data)).ToString());
             Assert.True(Device.Wait(Strings.BiometricsAskForAndroid, ShownWithin));
             AnswerFingerprintQuestion(false);
 

@@ -75,7 +75,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Assert.Equal(Strings.AlertLocationTitle, TextOf("toolbarTitleLabel"));
             Device.Tap("acceptButton");
             Assert.Equal("android.permission.ACCESS_FINE_LOCATION", ActivityThread.PendingPermissionRequests.Single().ToString());
-            ActivityThread.AnswerPermissionRequest(true);
+            Device.Tap("Allow");
 
             Assert.True(Device.Wait("establishmentListButton", ShownWithin));
             Assert.IsType<MapActivity>(Device.CurrentActivity);
@@ -104,7 +104,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             LocationManager.SetProviderEnabled(LocationManager.GpsProvider, false);
             OpenMap();
             Device.Tap("acceptButton");
-            ActivityThread.AnswerPermissionRequest(true);
+            Device.Tap("Allow");
 
             Assert.True(Device.Wait(Strings.AlertGpsTitle, ShownWithin));
             Device.Tap("acceptButton");
@@ -203,7 +203,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Device.Tap(Strings.HomeViewItemDeals);
             Assert.Equal(Strings.AlertLocationTitle, TextOf("toolbarTitleLabel"));
             Device.Tap("acceptButton");
-            ActivityThread.AnswerPermissionRequest(false);
+            Device.Tap("Deny");
 
             Assert.True(Device.Wait("webView", ShownWithin));
             Assert.IsType<WebViewActivity>(Device.CurrentActivity);
@@ -316,7 +316,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         {
             OpenMap();
             Device.Tap("acceptButton");
-            ActivityThread.AnswerPermissionRequest(false);
+            Device.Tap("Deny");
             Assert.True(Device.Wait("establishmentListButton", ShownWithin));
             Assert.IsType<MapActivity>(Device.CurrentActivity);
         }

@@ -1131,7 +1131,23 @@ namespace Android.App
         /// (for a view of an activity's window) to the view (touch listeners first, then a click), as a touch on
         /// the screen would.
         /// </summary>
-        public static void Tap(View view) => Looper.MainLooper.Invoke(() =>
+        public static void Tap(View view) => Touch(view, null);
+
+        /// <summary>
+        /// A long press on a view (on the main thread): the finger is held down until the view under it (the first
+        /// from it up that takes touches) performs its long click; when that is taken, the finger's release is a
+        /// cancel, not a click, as on Android.
+        /// </summary>
+        public static void LongPress(View view) => Touch(view, () =>
+        {
+            var pressed = view;
+            while (pressed != null && !pressed.TakesTouch)
+                pressed = pressed.Parent as View;
+            return pressed != null && pressed.Enabled && pressed.PerformLongClick();
+        });
+
+        /// <summary>A finger down and up on the view; held (when given) runs in between and, when true, turns the up into a cancel.</summary>
+        static void Touch(View view, Func<bool> held) => Looper.MainLooper.Invoke(() =>
         {
             var window = view.Window;
             var activity = window?.Owner as Activity;
@@ -1139,8 +1155,9 @@ namespace Android.App
             touchTarget = view;
             try
             {
-                foreach (var action in new[] { MotionEventActions.Down, MotionEventActions.Up })
+                foreach (var step in new[] { MotionEventActions.Down, MotionEventActions.Up })
                 {
+                    var action = step == MotionEventActions.Up && held != null && held() ? MotionEventActions.Cancel : step;
                     var motion = MotionEvent.Obtain(now, now, action, view.X + view.Width / 2f, view.Y + view.Height / 2f, 0);
                     if (activity != null && window?.Owner == activity)
                         activity.DispatchTouchEvent(motion);
@@ -1160,8 +1177,7 @@ namespace Android.App
         /// </summary>
         public static void TypeText(View view, string text)
         {
-            var field = view as EditText ?? FindFirst<EditText>(view) ?? view as TextView
-                ?? throw new ArgumentException($"{view} is not a text field");
+            var field = TextField(view);
             Tap(field);
             foreach (char character in text ?? string.Empty)
                 Looper.MainLooper.Invoke(() =>
@@ -1170,6 +1186,25 @@ namespace Android.App
                     (field as EditText)?.SetSelection(field.Length());
                 });
         }
+
+        /// <summary>
+        /// Erases a text field's text (the view, or the first EditText inside it) as the keyboard's delete key would:
+        /// a tap to focus it, then one character at a time from the end (each one runs the text watchers).
+        /// </summary>
+        public static void EraseText(View view)
+        {
+            var field = TextField(view);
+            Tap(field);
+            for (int count = Looper.MainLooper.Invoke(() => field.Length()); count > 0; count--)
+                Looper.MainLooper.Invoke(() =>
+                {
+                    field.Text = field.Text.Substring(0, Math.Max(0, field.Length() - 1));
+                    (field as EditText)?.SetSelection(field.Length());
+                });
+        }
+
+        static TextView TextField(View view) => view as EditText ?? FindFirst<EditText>(view) ?? view as TextView
+            ?? throw new ArgumentException($"{view} is not a text field");
 
         /// <summary>The keyboard's action key (Done) in the focused text field of the top window.</summary>
         public static void PressKeyboardAction() => Looper.MainLooper.Invoke(() =>

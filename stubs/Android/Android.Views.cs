@@ -414,6 +414,9 @@ namespace Android.Views
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
+        /// <summary>Whether a touch on the view is taken by it (clickable, long-clickable or with a listener for either).</summary>
+        internal bool TakesTouch => Clickable || LongClickable || Click != null || LongClick != null;
+
         /// <summary>True when a click listener is set.</summary>
         public bool HasOnClickListeners => Click != null;
 

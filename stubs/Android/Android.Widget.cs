@@ -865,14 +865,19 @@ namespace Android.Widget
         public override int Progress
         {
             get => progress;
-            set
-            {
-                int clamped = Math.Clamp(value, Min, Math.Max(Min, Max));
-                if (clamped == progress)
-                    return;
-                progress = clamped;
-                ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, clamped, false));
-            }
+            set => SetProgress(value, false);
+        }
+
+        /// <summary>Host: the user's finger moves the thumb to a value (the change is from the user).</summary>
+        public void Slide(int value) => SetProgress(value, true);
+
+        void SetProgress(int value, bool fromUser)
+        {
+            int clamped = Math.Clamp(value, Min, Math.Max(Min, Max));
+            if (clamped == progress)
+                return;
+            progress = clamped;
+            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, clamped, fromUser));
         }
 
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
@@ -1253,6 +1258,30 @@ namespace Android.Widget
         }
 
         public string Prompt { get; set; }
+
+        /// <summary>
+        /// A tap opens the drop-down: a popup over the window with a row for each item; a tapped row is selected
+        /// (ItemSelected follows) and the popup closes.
+        /// </summary>
+        public override bool PerformClick()
+        {
+            base.PerformClick();
+            var list = new LinearLayout(Context) { Orientation = Orientation.Vertical };
+            var popup = new PopupWindow(list, ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) { Focusable = true };
+            var rows = GetDropDownViews();
+            for (int position = 0; position < rows.Count; position++)
+            {
+                int selected = position;
+                rows[position].Click += (sender, e) =>
+                {
+                    popup.Dismiss();
+                    SetSelection(selected);
+                };
+                list.AddView(rows[position]);
+            }
+            popup.ShowAsDropDown(this);
+            return true;
+        }
     }
 
     #endregion

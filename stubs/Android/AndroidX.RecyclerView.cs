@@ -1,7 +1,8 @@
 // Stand-in for AndroidX.RecyclerView (Xamarin.AndroidX.RecyclerView): a list that creates and binds a view
 // holder for EVERY item when it has both an adapter and a layout manager and whenever the adapter is notified,
 // so all items are its children in the view tree, in order. Holders are reused across rebinds (by view type)
-// as RecyclerView recycles them. Drag and swipe (ItemTouchHelper) need a finger: the helper is kept, idle.
+// as RecyclerView recycles them; a moved item keeps its holder. A drag by the user (Drag) goes through the attached
+// ItemTouchHelper's callback; swipes are not made.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,6 +56,35 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         public RecycledViewPool GetRecycledViewPool() => pool;
+
+        internal ItemTouchHelper TouchHelper { get; set; }
+
+        /// <summary>
+        /// Host: the user drags the item at a position to another through the attached ItemTouchHelper: the item is
+        /// picked up, moved over each row on the way (OnMove, one row at a time, as the finger passes them; past the
+        /// ends it stops at the first or last row) and dropped.
+        /// </summary>
+        public void Drag(int fromPosition, int toPosition)
+        {
+            var callback = TouchHelper?.ItemTouchCallback ?? throw new InvalidOperationException("The list's items cannot be dragged");
+            var dragged = attached[fromPosition];
+            toPosition = Math.Clamp(toPosition, 0, attached.Count - 1);
+            int step = Math.Sign(toPosition - fromPosition);
+            callback.OnSelectedChanged(dragged, ItemTouchHelper.ActionStateDrag);
+            for (int position = fromPosition; position != toPosition && callback.OnMove(this, attached[position], attached[position + step]); position += step)
+            {
+            }
+            callback.OnSelectedChanged(null, ItemTouchHelper.ActionStateIdle);
+            callback.ClearView(this, dragged);
+        }
+
+        /// <summary>The holder moves with its item.</summary>
+        internal void MoveHolder(int fromPosition, int toPosition)
+        {
+            var holder = attached[fromPosition];
+            attached.RemoveAt(fromPosition);
+            attached.Insert(toPosition, holder);
+        }
 
         public void SetItemViewCacheSize(int size) => ItemViewCacheSize = size;
 
@@ -113,8 +143,13 @@ namespace AndroidX.RecyclerView.Widget
 
             public void NotifyDataSetChanged() => Rebind();
 
-            /// <summary>The item moved in the data; the list rebinds in the new order.</summary>
-            public void NotifyItemMoved(int fromPosition, int toPosition) => Rebind();
+            /// <summary>The item moved in the data; its holder moves with it and the list rebinds in the new order.</summary>
+            public void NotifyItemMoved(int fromPosition, int toPosition)
+            {
+                foreach (var recyclerView in recyclerViews)
+                    recyclerView.MoveHolder(fromPosition, toPosition);
+                Rebind();
+            }
 
             void Rebind()
             {
@@ -180,7 +215,7 @@ namespace AndroidX.RecyclerView.Widget
         }
     }
 
-    /// <summary>Drag-to-reorder and swipe for a RecyclerView (kept with its callback; no finger drags here).</summary>
+    /// <summary>Drag-to-reorder and swipe for a RecyclerView (kept with its callback; the list's Drag uses it).</summary>
     public class ItemTouchHelper : Java.Lang.Object
     {
         public const int Up = 1;
@@ -200,7 +235,11 @@ namespace AndroidX.RecyclerView.Widget
 
         public RecyclerView RecyclerView { get; private set; }
 
-        public void AttachToRecyclerView(RecyclerView recyclerView) => RecyclerView = recyclerView;
+        public void AttachToRecyclerView(RecyclerView recyclerView)
+        {
+            RecyclerView = recyclerView;
+            recyclerView.TouchHelper = this;
+        }
 
         public abstract class Callback : Java.Lang.Object
         {

@@ -1,12 +1,14 @@
 // Stand-in for the phone's screen and the user's finger: the C# side of the device host. It starts the wallet app
 // on the Android stand-in (ActivityThread), finds views of the top window by their Resource.Id name or by their
-// text, taps, types, presses back, touches the fingerprint sensor and writes the top window out as text. Tests and
-// the console host (Program.cs) drive the app through it.
+// text, taps, types, erases, long-presses, drags list items, pulls lists to refresh, moves sliders, presses back,
+// touches the fingerprint sensor and writes the top window out as text. Tests and the console host (Program.cs)
+// drive the app through it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android.App;
 using Android.Content.PM;
@@ -76,7 +78,11 @@ namespace DeviceHost
             return CurrentActivity;
         }
 
-        /// <summary>The shown view of the top window with this Resource.Id name or, failing that, this text; or null.</summary>
+        /// <summary>
+        /// The shown view of the top window with this Resource.Id name or, failing that, this text (or, for a view with
+        /// neither, its hint, its drawable's name or its type's name); a "#N" at the end takes the N-th such view.
+        /// Null when there is none.
+        /// </summary>
         public static View Find(string idOrText) => Looper.MainLooper.Invoke(() =>
         {
             var root = ActivityThread.TopWindow?.DecorView;
@@ -85,10 +91,9 @@ namespace DeviceHost
                 return null;
             }
 
-            var shown = Shown(root).ToList();
-            return IdsByName.TryGetValue(idOrText, out int id) && shown.FirstOrDefault(view => view.Id == id) is View byId
-                ? byId
-                : shown.FirstOrDefault(view => string.Equals(TextOf(view), idOrText, StringComparison.OrdinalIgnoreCase));
+            var numbered = Regex.Match(idOrText, @"^(.+)#(\d+)$");
+            var matches = Matches(Labeled(root, null).ToList(), numbered.Success ? numbered.Groups[1].Value : idOrText);
+            return matches.ElementAtOrDefault(numbered.Success ? int.Parse(numbered.Groups[2].Value) - 1 : 0);
         });
 
         public static void Tap(string idOrText)
@@ -101,6 +106,62 @@ namespace DeviceHost
         public static void Type(string id, string text)
         {
             ActivityThread.TypeText(Require(id), text);
+            Settle();
+        }
+
+        /// <summary>Taps the field and erases its text, one key at a time.</summary>
+        public static void Erase(string idOrText)
+        {
+            ActivityThread.EraseText(Require(idOrText));
+            Settle();
+        }
+
+        /// <summary>Presses the view and holds the finger until its long click.</summary>
+        public static void LongPress(string idOrText)
+        {
+            ActivityThread.LongPress(Require(idOrText));
+            Settle();
+        }
+
+        /// <summary>Drags the list item that holds the view to the place of item N (1 is the top).</summary>
+        public static void Drag(string idOrText, int item)
+        {
+            var view = Require(idOrText);
+            Looper.MainLooper.Invoke(() =>
+            {
+                var row = view;
+                while (row != null && !(row.Parent is AndroidX.RecyclerView.Widget.RecyclerView))
+                {
+                    row = row.Parent as View;
+                }
+
+                var list = row?.Parent as AndroidX.RecyclerView.Widget.RecyclerView ?? throw new InvalidOperationException($"\"{idOrText}\" is in no list whose items move");
+                list.Drag(list.IndexOfChild(row), item - 1);
+            });
+            Settle();
+        }
+
+        /// <summary>Pulls the list that holds the view down, to refresh it.</summary>
+        public static void Pull(string idOrText)
+        {
+            var view = Require(idOrText);
+            Looper.MainLooper.Invoke(() =>
+            {
+                while (view != null && !(view is AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout))
+                {
+                    view = view.Parent as View;
+                }
+
+                (view as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout ?? throw new InvalidOperationException($"\"{idOrText}\" cannot be pulled")).Pull();
+            });
+            Settle();
+        }
+
+        /// <summary>Moves the slider's thumb to a value.</summary>
+        public static void Slide(string idOrText, int value)
+        {
+            var slider = Require(idOrText) as SeekBar ?? throw new ArgumentException($"\"{idOrText}\" is not a slider");
+            Looper.MainLooper.Invoke(() => slider.Slide(value));
             Settle();
         }
 
@@ -163,7 +224,7 @@ namespace DeviceHost
                     screen.AppendLine($"[{window.Owner.GetType().Name} over the activity]");
                 }
 
-                Describe(window.DecorView, 1, null, screen);
+                Describe(window.DecorView, 1, null, Labeled(window.DecorView, null).ToList(), screen);
             }
 
             return screen.ToString();
@@ -226,6 +287,58 @@ namespace DeviceHost
             }
         }
 
+        /// <summary>
+        /// Each shown view with its label: its text when it does not repeat its parent's, else, for a view with no id
+        /// name that a user types in or taps, a field's hint (or its type's name when nothing above it has an id
+        /// name), a tappable image's drawable name.
+        /// </summary>
+        private static IEnumerable<(View View, string Label)> Labeled(View view, string parentText)
+        {
+            if (!IsShown(view))
+            {
+                yield break;
+            }
+
+            string text = TextOf(view);
+            bool hasText = !string.IsNullOrEmpty(text) && text != parentText;
+            yield return (view, hasText ? text : IdName(view.Id) != null ? null : view switch
+            {
+                TextView field when string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) => field.Hint,
+                EditText field when !Ancestors(field).Any(parent => IdName(parent.Id) != null) => field.GetType().Name,
+                ImageView image when image.Clickable || image.HasOnClickListeners => (image.Drawable ?? image.Background)?.ResourceName,
+                _ => null,
+            });
+            foreach (var child in (view as ViewGroup)?.Children ?? new View[0])
+            {
+                foreach (var descendant in Labeled(child, hasText ? text : parentText))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
+        private static IEnumerable<View> Ancestors(View view)
+        {
+            for (var parent = view.Parent as View; parent != null; parent = parent.Parent as View)
+            {
+                yield return parent;
+            }
+        }
+
+        /// <summary>The labeled views a command takes by this name, in order: those with this id name or, failing that, this label.</summary>
+        private static List<View> Matches(List<(View View, string Label)> labeled, string name) =>
+            IdsByName.TryGetValue(name, out int id) && labeled.Where(shown => shown.View.Id == id).Select(shown => shown.View).ToList() is var byId && byId.Count > 0
+                ? byId
+                : labeled.Where(shown => string.Equals(shown.Label, name, StringComparison.OrdinalIgnoreCase)).Select(shown => shown.View).ToList();
+
+        /// <summary>" #N" when other shown views take the same name as this one (its id name, else its label).</summary>
+        private static string Number(List<(View View, string Label)> labeled, View view, string label)
+        {
+            string name = IdName(view.Id) ?? label;
+            var matches = name == null ? null : Matches(labeled, name);
+            return matches?.Count > 1 ? $" #{matches.IndexOf(view) + 1}" : string.Empty;
+        }
+
         /// <summary>A text view's text, or the Text of a control that shows one (a button, an entry); a password as dots.</summary>
         private static string TextOf(View view)
         {
@@ -238,8 +351,11 @@ namespace DeviceHost
 
         private static bool IsList(View view) => view is AdapterView || view is AndroidX.RecyclerView.Widget.RecyclerView || view is AndroidX.ViewPager.Widget.ViewPager;
 
-        /// <summary>One line for each shown view that has an id name, a text (not repeating its parent's) or a checked state.</summary>
-        private static void Describe(View view, int depth, string parentText, StringBuilder screen)
+        /// <summary>
+        /// One line for each shown view that has an id name, a text (not repeating its parent's), a label or a checked
+        /// state; " #N" at the end when other shown views take the same name.
+        /// </summary>
+        private static void Describe(View view, int depth, string parentText, List<(View View, string Label)> labeled, StringBuilder screen)
         {
             if (!IsShown(view))
             {
@@ -250,12 +366,14 @@ namespace DeviceHost
             string text = TextOf(view);
             bool? isChecked = CheckedOf(view);
             bool hasText = !string.IsNullOrEmpty(text) && text != parentText;
-            if (name != null || hasText || isChecked != null)
+            string label = labeled.FirstOrDefault(shown => shown.View == view).Label;
+            if (name != null || hasText || isChecked != null || label != null)
             {
-                string hint = view is EditText field && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) ? $" hint \"{field.Hint}\"" : string.Empty;
+                string hint = view is TextView field && (view is EditText || name == null) && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) ? $" hint \"{field.Hint}\"" : string.Empty;
+                name ??= hasText || !(view is ImageView) ? null : label;
                 string state = isChecked == null ? string.Empty : isChecked.Value ? " [checked]" : " [unchecked]";
                 string disabled = view.Enabled ? string.Empty : " (disabled)";
-                screen.AppendLine($"{new string(' ', depth * 2)}{(name == null ? string.Empty : name + " ")}{view.GetType().Name}{(hasText ? $" \"{text}\"" : string.Empty)}{hint}{state}{disabled}");
+                screen.AppendLine($"{new string(' ', depth * 2)}{(name == null ? string.Empty : name + " ")}{view.GetType().Name}{(hasText ? $" \"{text}\"" : string.Empty)}{hint}{state}{disabled}{Number(labeled, view, label)}");
                 depth++;
                 parentText = string.IsNullOrEmpty(text) ? parentText : text;
             }
@@ -268,7 +386,7 @@ namespace DeviceHost
                     screen.AppendLine($"{new string(' ', depth * 2)}item {index + 1}");
                 }
 
-                Describe(children[index], IsList(view) ? depth + 1 : depth, parentText, screen);
+                Describe(children[index], IsList(view) ? depth + 1 : depth, parentText, labeled, screen);
             }
         }
 

@@ -1,6 +1,10 @@
 // Stand-in for the phone the wallet app runs on (its screen and touch): a console program that launches the app on
 // the Android stand-in and reads one command per line from standard input, printing the top window after each:
 //   screen | tap <id or text> | type <id> <text> | back | touch (fingerprint) | wait <id or text> [seconds] | quit
+//   erase <id or text> | done (keyboard action key) | longpress <id or text> | drag <id or text> <item>
+//   | pull <id or text> (to refresh) | slide <id or text> <value>
+// A view is named by its id name, else its text (else a field's hint or type, an icon's drawable name), as printed;
+// "#N" after the name takes the N-th shown view of that name (printed " #N" at the end of its line).
 // The installing store is left unknown, as for a side-loaded install, so a plain start stops at the bad-installation
 // alert.
 using System;
@@ -14,7 +18,8 @@ namespace DeviceHost
     {
         private const int DEFAULT_WAIT_SECONDS = 10;
 
-        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | quit";
+        private const string USAGE = "commands: screen | tap <id or text> | type <id> <text> | back | touch | wait <id or text> [seconds] | quit"
+            + " | erase <id or text> | done | longpress <id or text> | drag <id or text> <item> | pull <id or text> | slide <id or text> <value>";
 
         public static int Main()
         {
@@ -55,6 +60,24 @@ namespace DeviceHost
                         case "wait":
                             Wait(argument);
                             break;
+                        case "erase":
+                            Device.Erase(argument);
+                            break;
+                        case "done":
+                            Device.PressKeyboardAction();
+                            break;
+                        case "longpress":
+                            Device.LongPress(argument);
+                            break;
+                        case "drag":
+                            Device.Drag(TargetOf(argument), NumberOf(argument));
+                            break;
+                        case "pull":
+                            Device.Pull(argument);
+                            break;
+                        case "slide":
+                            Device.Slide(TargetOf(argument), NumberOf(argument));
+                            break;
                         case "quit":
                             return 0;
                         default:
@@ -62,7 +85,7 @@ namespace DeviceHost
                             break;
                     }
                 }
-                catch (Exception exception) when (exception is InvalidOperationException || exception is ArgumentException)
+                catch (Exception exception) when (exception is InvalidOperationException || exception is ArgumentException || exception is FormatException)
                 {
                     // Nothing shown by that name, or not a text field.
                     Console.WriteLine(exception.Message);
@@ -91,6 +114,12 @@ namespace DeviceHost
                 Console.WriteLine($"\"{target}\" not shown after {seconds} s");
             }
         }
+
+        /// <summary>"&lt;id or text&gt; &lt;number&gt;": the words before the last one.</summary>
+        private static string TargetOf(string argument) => argument.Substring(0, Math.Max(0, argument.LastIndexOf(' ')));
+
+        /// <summary>"&lt;id or text&gt; &lt;number&gt;": the last word, a number.</summary>
+        private static int NumberOf(string argument) => int.Parse(argument.Substring(argument.LastIndexOf(' ') + 1), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
 
         /// <summary>Prints the top window and the toasts shown since the last print; returns how many toasts there are.</summary>
         private static int PrintScreen(int toastsShown)

@@ -305,7 +305,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             Device.Back();
             Device.Back();
 
-            Looper.MainLooper.Invoke(() => ((LinearLayout)Device.Find("socialNetworksLy")).GetChildAt(0).PerformClick());
+            Device.Tap("ic_social_video");
             Assert.True(Device.Wait(Strings.OpenExternalSiteContinueButton, ShownWithin));
             Device.Tap(Strings.OpenExternalSiteContinueButton);
             Assert.Equal("http://127.0.0.1:5080/social/video", ActivityThread.OutsideAppInFront?.Data);

@@ -13,7 +13,6 @@ using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using OBRIVIK.MOB.APP.WALLET.DROID.Activities;
 using OBRIVIK.MOB.APP.WALLET.DROID.Controls;
-using OBRIVIK.MOB.APP.WALLET.DROID.Helpers;
 using OBRIVIK.MOB.APP.WALLET.Services;
 using OBRIVIK.MOB.APP.WALLET.Tests.Server;
 using Xunit;
@@ -172,9 +171,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         #region Jobs 10 and 14: reorder and remove
 
         /// <summary>
-        /// The stand-in has no finger to drag with: the drag moves the card in the list as the app's drag callback
-        /// does. The new order survives a reload from the server; then cards are removed from Home's sheet and from
-        /// a card's settings.
+        /// The last card is dragged to the top in reorder mode. The new order survives a reload from the server; then
+        /// cards are removed from Home's sheet and from a card's settings.
         /// </summary>
         [Fact]
         public void CardsAreReorderedAndRemoved()
@@ -182,16 +180,10 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             SignInToHome();
             LongPress(FINTECH);
             Device.Tap(Strings.CardOptionsPopupOrder);
-            Looper.MainLooper.Invoke(() =>
-            {
-                var cards = ((CardAdapter)CardList().GetAdapter()).ItemList;
-                var moved = cards.Last();
-                cards.Remove(moved);
-                cards.Insert(0, moved);
-            });
+            Device.Drag(Masked(FINTECH), 1);
             Device.Tap(Strings.HomeViewReorderDoneButtonText);
             var pullToRefresh = (SwipeRefreshLayout)Device.Find("pullToRefresh");
-            Looper.MainLooper.Invoke(() => pullToRefresh.Pull());
+            Device.Pull("pullToRefresh");
             Assert.True(Until(() => !Looper.MainLooper.Invoke(() => pullToRefresh.Refreshing)));
             Assert.Equal(Cell(FINTECH), Looper.MainLooper.Invoke(() => CardList().GetChildAt(0)));
             LongPress(ONLINE);
@@ -218,10 +210,11 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             OpenCard(GROCERIES);
             Device.Tap("toolbarRightImageButton");
             Device.Tap(Strings.CardConfigCancelCard);
-            Looper.MainLooper.Invoke(() => Find<Spinner>(ActivityThread.TopWindow.DecorView).SetSelection(2));
-            ActivityThread.Tap(Looper.MainLooper.Invoke(() => Shown(ActivityThread.TopWindow.DecorView).OfType<ObrivikButton>().Last(x => x.Text == Strings.CancelCardAlertAcceptButton)));
+            Device.Tap(Strings.CancelCardAlertReasonPlaceholder);
+            Device.Tap(Strings.CancelCardAlertReasonTwo);
+            Device.Tap(Strings.CancelCardAlertAcceptButton + "#2");
             Assert.True(Device.Wait(Strings.ConfirmCancelationCardPasswordMessage, ShownWithin));
-            ActivityThread.TypeText(Looper.MainLooper.Invoke(() => Find<ObrivikEntry>(ActivityThread.TopWindow.DecorView)), ANA_PASSWORD);
+            Device.Type("EditText", ANA_PASSWORD);
             Device.Tap(Strings.ConfirmCancelationCardPasswordAccept);
             Assert.True(Device.Wait(Strings.CancellationFolioAlertTitle, TimeSpan.FromSeconds(15)));
             string folio = Looper.MainLooper.Invoke(() => Shown(ActivityThread.TopWindow.DecorView).OfType<TextView>().Select(x => x.Text).First(x => x.StartsWith("F-")));
@@ -327,7 +320,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         static void LongPress(string number)
         {
-            Looper.MainLooper.Invoke(() => Cell(number).FindViewById(Resource.Id.cardView).PerformLongClick());
+            Device.LongPress(Masked(number));
             Assert.True(Device.Wait(Strings.CardOptionsPopupTitle, ShownWithin));
         }
 
@@ -348,7 +341,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         /// <summary>Deletes what the field holds and types the text, as a user correcting it.</summary>
         static void Retype(string id, string text)
         {
-            Looper.MainLooper.Invoke(() => ((ObrivikEntry)Device.Find(id)).Text = string.Empty);
+            Device.Erase(id);
             Device.Type(id, text);
         }
 

@@ -329,7 +329,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             checkBoxes.ToList().ForEach(Device.Tap);
             if (kilometres != null)
             {
-                Looper.MainLooper.Invoke(() => ((SliderControl)Device.Find("distanceSlider")).Value = kilometres.Value);
+                Device.Slide("distanceSlider", kilometres.Value);
             }
 
             Device.Tap("applyFilterButton");

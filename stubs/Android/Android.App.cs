@@ -984,6 +984,9 @@ namespace Android.App
         /// <summary>The other app in front of this one (the app is in the background until the user comes back), or null.</summary>
         public static OpenedIntent OutsideAppInFront { get; private set; }
 
+        /// <summary>Whether the launcher's home screen is in front (the home key was pressed).</summary>
+        public static bool HomeScreenInFront => OutsideAppInFront?.Intent.Categories?.Contains(Intent.CategoryHome) == true;
+
         /// <summary>The other app comes in front: the current activity pauses and stops, as the app goes to the background.</summary>
         static void ShowOutsideApp(OpenedIntent opened)
         {
@@ -1256,7 +1259,7 @@ namespace Android.App
         public static void PressBack() => Looper.MainLooper.Invoke(() =>
         {
             var window = TopWindow;
-            if (OutsideAppInFront?.Intent.Categories?.Contains(Intent.CategoryHome) == true)
+            if (HomeScreenInFront)
                 return;
             if (OutsideAppInFront != null)
             {

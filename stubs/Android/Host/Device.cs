@@ -11,7 +11,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Android.App;
-using Android.Content;
 using Android.Content.PM;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
@@ -290,7 +289,7 @@ namespace DeviceHost
             var activity = CurrentActivity;
             var window = ActivityThread.TopWindow;
             screen.AppendLine(activity == null ? "(app closed)" : $"[{activity.GetType().Name}]");
-            if (ActivityThread.OutsideAppInFront?.Intent.Categories?.Contains(Intent.CategoryHome) == true)
+            if (ActivityThread.HomeScreenInFront)
             {
                 screen.AppendLine("home screen (the app in the background)");
             }

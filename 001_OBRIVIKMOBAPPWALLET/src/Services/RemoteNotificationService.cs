@@ -166,12 +166,12 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
         /// <inheritdoc />
         public async Task SaveNotificationAsync(NotificationDto notification)
         {
-            // HasNew is set before loading so the badge appears even while the write is still
-            // pending.
-            this.HasNew = true;
             this.notifications = await this.GetNotificationsAsync();
             // Newest first: index 0 always holds the latest notification.
             this.notifications.Insert(0, notification);
+            // HasNew is set after loading, which recomputes it from the stored list, and before
+            // the write, so the badge appears even while the write is still pending.
+            this.HasNew = true;
             await this.WriteNotificationsAsync();
         }
 

@@ -259,6 +259,9 @@ namespace DeviceHost
             _ => string.Empty,
         };
 
+        /// <summary>The drawable name of the image's picture, else of its background: what it shows.</summary>
+        private static string DrawableName(ImageView image) => (image.Drawable ?? image.Background)?.ResourceName;
+
         private static string Point(LatLng point) => FormattableString.Invariant($"{point.Latitude:0.####},{point.Longitude:0.####}");
 
         /// <summary>Waits until a view with this id name or text is shown; false when the time is up first.</summary>
@@ -390,7 +393,7 @@ namespace DeviceHost
             {
                 TextView field when string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) => field.Hint,
                 EditText field when !Ancestors(field).Any(parent => IdName(parent.Id) != null) => field.GetType().Name,
-                ImageView image when image.Clickable || image.HasOnClickListeners => (image.Drawable ?? image.Background)?.ResourceName,
+                ImageView image when image.Clickable || image.HasOnClickListeners => DrawableName(image),
                 _ => null,
             });
             foreach (var child in (view as ViewGroup)?.Children ?? new View[0])
@@ -438,7 +441,7 @@ namespace DeviceHost
 
         /// <summary>
         /// One line for each shown view that has an id name, a text (not repeating its parent's), a label or a checked
-        /// state; " #N" at the end when other shown views take the same name.
+        /// state, an image with an id name with its drawable's name; " #N" at the end when other shown views take the same name.
         /// </summary>
         private static void Describe(View view, int depth, string parentText, List<(View View, string Label)> labeled, StringBuilder screen)
         {
@@ -456,10 +459,11 @@ namespace DeviceHost
             if (name != null || hasText || isChecked != null || label != null || shows.Length > 0)
             {
                 string hint = view is TextView field && (view is EditText || name == null) && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) ? $" hint \"{field.Hint}\"" : string.Empty;
+                string picture = name != null && view is ImageView image && DrawableName(image) != null ? " " + DrawableName(image) : string.Empty;
                 name ??= hasText || !(view is ImageView) ? null : label;
                 string state = isChecked == null ? string.Empty : isChecked.Value ? " [checked]" : " [unchecked]";
                 string disabled = view.Enabled ? string.Empty : " (disabled)";
-                screen.AppendLine($"{new string(' ', depth * 2)}{(name == null ? string.Empty : name + " ")}{view.GetType().Name}{(hasText ? $" \"{text}\"" : string.Empty)}{hint}{state}{disabled}{Number(labeled, view, label)}{shows}");
+                screen.AppendLine($"{new string(' ', depth * 2)}{(name == null ? string.Empty : name + " ")}{view.GetType().Name}{picture}{(hasText ? $" \"{text}\"" : string.Empty)}{hint}{state}{disabled}{Number(labeled, view, label)}{shows}");
                 depth++;
                 parentText = string.IsNullOrEmpty(text) ? parentText : text;
             }

@@ -225,7 +225,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
         }
 
         /// <summary>
-        /// The alert's "continue" keeps the account and back on the reasons leaves both screens; then the account is
+        /// The alert's "keep my account" keeps the account and back on the reasons leaves both screens; then the account is
         /// cancelled with one reason ticked and the code.
         /// </summary>
         [Fact]

@@ -259,6 +259,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
             SignInToHome();
             Device.Push("Card loaded", "Your card was loaded");
             Assert.Contains(NotificationManager.Tray, notification => notification.Title == "Card loaded");
+            Assert.Equal("ic_notifications_new", Looper.MainLooper.Invoke(() => Device.Find("toolbarCloseButton").Background.ResourceName));
 
             Device.Tap("toolbarCloseButton");
             Assert.IsType<NotificationsActivity>(Device.CurrentActivity);

@@ -133,12 +133,7 @@ namespace DeviceHost
             var view = Require(idOrText);
             Looper.MainLooper.Invoke(() =>
             {
-                var row = view;
-                while (row != null && !(row.Parent is AndroidX.RecyclerView.Widget.RecyclerView))
-                {
-                    row = row.Parent as View;
-                }
-
+                var row = new[] { view }.Concat(Ancestors(view)).FirstOrDefault(item => item.Parent is AndroidX.RecyclerView.Widget.RecyclerView);
                 var list = row?.Parent as AndroidX.RecyclerView.Widget.RecyclerView ?? throw new InvalidOperationException($"\"{idOrText}\" is in no list whose items move");
                 list.Drag(list.IndexOfChild(row), item - 1);
             });
@@ -151,12 +146,7 @@ namespace DeviceHost
             var view = Require(idOrText);
             Looper.MainLooper.Invoke(() =>
             {
-                while (view != null && !(view is AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout))
-                {
-                    view = view.Parent as View;
-                }
-
-                (view as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout ?? throw new InvalidOperationException($"\"{idOrText}\" cannot be pulled")).Pull();
+                (new[] { view }.Concat(Ancestors(view)).OfType<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout>().FirstOrDefault() ?? throw new InvalidOperationException($"\"{idOrText}\" cannot be pulled")).Pull();
             });
             Settle();
         }
@@ -459,7 +449,7 @@ namespace DeviceHost
             if (name != null || hasText || isChecked != null || label != null || shows.Length > 0)
             {
                 string hint = view is TextView field && (view is EditText || name == null) && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(field.Hint) ? $" hint \"{field.Hint}\"" : string.Empty;
-                string picture = name != null && view is ImageView image && DrawableName(image) != null ? " " + DrawableName(image) : string.Empty;
+                string picture = name != null && view is ImageView image && DrawableName(image) is string drawable ? " " + drawable : string.Empty;
                 name ??= hasText || !(view is ImageView) ? null : label;
                 string state = isChecked == null ? string.Empty : isChecked.Value ? " [checked]" : " [unchecked]";
                 string disabled = view.Enabled ? string.Empty : " (disabled)";

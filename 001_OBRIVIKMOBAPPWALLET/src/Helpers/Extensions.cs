@@ -254,7 +254,14 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
             // Spawn a new Task in the background thread and synchronize it to await for its result
             Task.Run(() =>
             {
-                tcs.SetResult(obj.Clone());
+                try
+                {
+                    tcs.SetResult(obj.Clone());
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             return await tcs.Task;
         }
@@ -579,7 +586,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
         {
             var tcs = new TaskCompletionSource<T>();
             // Spawn a new Task in the background thread and synchronize it to await for its result
-            Task.Run(() => { tcs.SetResult(JsonConvert.DeserializeObject<T>(value)); }).GetAwaiter();
+            Task.Run(() => { try { tcs.SetResult(JsonConvert.DeserializeObject<T>(value)); } catch (Exception ex) { tcs.SetException(ex); } }).GetAwaiter();
             return await tcs.Task;
         }
 
@@ -1604,7 +1611,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
         /// <param name="response">The response message</param>
         public static async Task ShowAlertWithTimmerAsync(this ApiResponse<RetrieveCodePasswordResponse> response)
         {
-            await response?.Result?.RetrieveCodePassword?.ShowAlertWithTimmerAsync();
+            await (response?.Result?.RetrieveCodePassword?.ShowAlertWithTimmerAsync() ?? Task.CompletedTask);
         }
 
         /// <summary>
@@ -1613,7 +1620,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
         /// <param name="response">The response message</param>
         public static async Task ShowAlertWithTimmerAsync(this ApiResponse<RetrieveCodePasswordDto> response)
         {
-            await response?.Result?.ShowAlertWithTimmerAsync();
+            await (response?.Result?.ShowAlertWithTimmerAsync() ?? Task.CompletedTask);
         }
 
         /// <summary>
@@ -1653,7 +1660,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
         /// <param name="response"></param>
         public static async Task ShowAlert24hLockedAsync(this ApiResponse<RetrieveCodePasswordResponse> response)
         {
-            await response?.Result?.RetrieveCodePassword?.ShowAlert24hLockedAsync();
+            await (response?.Result?.RetrieveCodePassword?.ShowAlert24hLockedAsync() ?? Task.CompletedTask);
         }
 
         /// <summary>
@@ -1662,7 +1669,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
         /// <param name="response"></param>
         public static async Task ShowAlert24hLockedAsync(this ApiResponse<RetrieveCodePasswordDto> response)
         {
-            await response?.Result?.ShowAlert24hLockedAsync();
+            await (response?.Result?.ShowAlert24hLockedAsync() ?? Task.CompletedTask);
         }
 
         /// <summary>

@@ -82,7 +82,14 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
 
             _ = Task.Run(() =>
             {
-                tcs.SetResult(encryptionService.Encrypt(data, environment.Key, environment.Iv));
+                try
+                {
+                    tcs.SetResult(encryptionService.Encrypt(data, environment.Key, environment.Iv));
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             });
 
             return await tcs.Task;
@@ -100,7 +107,14 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
 
             _ = Task.Run(() =>
             {
-                tcs.SetResult(encryptionService.Decrypt(encryptedData, environment.Key, environment.Iv));
+                try
+                {
+                    tcs.SetResult(encryptionService.Decrypt(encryptedData, environment.Key, environment.Iv));
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             });
 
             return await tcs.Task;

@@ -156,9 +156,16 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             Task.Run(() =>
             {
                 // The per-card entry is keyed by the card number, so a card with a null Value
-                // fails here inside the worker.
-                Preferences.Set(card, card.Value.Number);
-                tcs.SetResult(false);
+                // fails here and the awaiting caller gets the exception.
+                try
+                {
+                    Preferences.Set(card, card.Value.Number);
+                    tcs.SetResult(false);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             await tcs.Task;
         }

@@ -111,9 +111,9 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             response.Result.Card.IsFintech = card.IsFintech;
             response.Result.Card.PlasticLessFlag = card.PlasticLessFlag;
 
-            // The message is parsed as lock details only for fraud-prevention locks; a null
-            // message passes this check and reaches the deserializer.
-            if (response.Result.Card.Status == CardStatus.LockedByFraudPrevention && response.Result.Message != string.Empty)
+            // The message is parsed as lock details only for fraud-prevention locks; a null or
+            // empty message is skipped.
+            if (response.Result.Card.Status == CardStatus.LockedByFraudPrevention && !string.IsNullOrEmpty(response.Result.Message))
                 response.Result.Card.LockMessage = JsonConvert.DeserializeObject<LockMessageDto>(response.Result.Message);
 
             // The merged card is saved under its number, where CachedCards will pick it up over

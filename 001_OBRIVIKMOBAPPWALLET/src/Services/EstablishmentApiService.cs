@@ -119,8 +119,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             {
                 productGroup.ProductList.ToList().ForEach(product =>
                 {
-                    // One entry per manufacturer: the first product seen for a Factory value wins
-                    // and later products of the same manufacturer are not added.
+                    // One entry per manufacturer: the first product seen for a Factory value creates
+                    // it and later products of the same manufacturer are added to it.
                     if (product.Factory != 0 && !result.Exists(z => z.Identifier == product.Factory))
                     {
                         result.Add(new ManufactureDto
@@ -135,6 +135,23 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                                 }
                             }
                         });
+                    }
+                    else if (product.Factory != 0)
+                    {
+                        var manufacture = result.First(z => z.Identifier == product.Factory);
+                        var group = manufacture.ProductGroups.FirstOrDefault(z => z.Identifier == productGroup.Identifier);
+                        if (group == null)
+                        {
+                            manufacture.ProductGroups.Add(new ProductGroupDto
+                            {
+                                Identifier = productGroup.Identifier,
+                                ProductList = new List<ProductDto> { product }
+                            });
+                        }
+                        else if (!group.ProductList.Any(z => z.Identifier == product.Identifier))
+                        {
+                            group.ProductList.Add(product);
+                        }
                     }
                 });
             });
@@ -185,7 +202,13 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                 } while (duplicates.Any());
 
                 task.SetResult(result);
-            }).GetAwaiter();
+            }).ContinueWith(t =>
+            {
+                if (t.IsFaulted)
+                {
+                    task.TrySetException(t.Exception.InnerExceptions);
+                }
+            });
 
             return await task.Task;
         }

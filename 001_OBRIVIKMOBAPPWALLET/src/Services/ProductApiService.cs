@@ -44,9 +44,8 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                     ServiceLocator.Get<ICacheService>().CachedProductGroups = new Cache<IList<ProductGroupDto>>(response.Result);
                     ServiceLocator.Get<ICacheService>().CachedMapProductGroups = new Cache<IList<ProductGroupDto>>(mapResponse.Result);
                 }
-                // On success the caller receives the map groups, not the list groups; the cached
-                // path above returns the list groups instead.
-                return mapResponse;
+                // On success the caller receives the list groups, matching the cached path above.
+                return mapResponse.IsSuccess() ? response : mapResponse;
             }
             else
             {

@@ -190,8 +190,15 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                 {
                     await Task.Delay(100);
                 }
-                ServiceLocator.Get<Plugin.IntercomService.IIntercomService>().Logout();
-                await CloseSessionFromService(User.Identifier).ConfigureAwait(false);
+                try
+                {
+                    ServiceLocator.Get<Plugin.IntercomService.IIntercomService>().Logout();
+                    await CloseSessionFromService(User?.Identifier).ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    ex.Track();
+                }
                 await ServiceLocator.Get<INavigationService>().PushAsync(nameof(LoginViewModel), LoginViewModel.PARAM_IS_LOCK, string.Empty);
             });
         }

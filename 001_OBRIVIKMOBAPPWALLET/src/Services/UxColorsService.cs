@@ -535,7 +535,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
         {
             get
             {
-                return this.GetValue();
+                return this.GetValue("MaquilaCarBus");
             }
         }
 

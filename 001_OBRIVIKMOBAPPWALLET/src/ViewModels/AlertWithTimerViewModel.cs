@@ -31,8 +31,8 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
         private string message;
 
         /// <summary>
-        /// Stays null unless the caller passes one; the continue command then faults when it awaits
-        /// it.
+        /// Stays null unless the caller passes one; the continue command then only closes the
+        /// alert.
         /// </summary>
         private Func<Task> continueFunc;
         private TimeSpan TimeCountDown;
@@ -111,7 +111,14 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             // continue action is navigating.
             tokenSource?.Cancel();
 
-            await continueFunc();
+            if (continueFunc != null)
+            {
+                await continueFunc();
+            }
+            else
+            {
+                NavigationService.Pop();
+            }
         }
     }
 }

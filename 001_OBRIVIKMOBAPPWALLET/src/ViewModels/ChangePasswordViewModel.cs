@@ -59,12 +59,13 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
         {
             await HudService.ShowProgressAsync();
             // Session identity and the current password are copied into the shared user object
-            // just before the request; the new password and confirmation are already kept in it by
-            // OnFieldsChanged.
+            // just before the request; the new password is put back after it, and the
+            // confirmation is kept in it by OnFieldsChanged.
             this.user.Identifier = SessionService.User.Identifier;
             this.user.Email = SessionService.User.Email;
             this.user.Password = View.OldPassword;
             ApiResponse<RetrieveCodePasswordDto> resp = await UserApiService.RetrieveSecureCodeAsync(this.user, TwoFactorAuthCodeType.CodeChangePasswordInSession, cancellationTokenSource);
+            this.user.Password = View.Password;
             await HudService.HideProgressAsync();
 
             if (resp.IsSuccess())

@@ -78,10 +78,12 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             // A relative or malformed link throws here.
             var uri = new Uri(link, UriKind.Absolute);
 
-            // The path match is case-insensitive and can occur anywhere in the link. The "data"
+            // The path match is case-insensitive and counts only in the path of a link on the
+            // redirect host. The "data"
             // query value is decrypted with the marketplace key and IV, then handed to the view to
             // close the sign-in.
-            if (link.Contains(PATH_SUCCESS, StringComparison.OrdinalIgnoreCase))
+            if (uri.Host == Environment.LoginAppleRedirectUrl.Host
+                && uri.AbsolutePath.Contains(PATH_SUCCESS, StringComparison.OrdinalIgnoreCase))
             {
                 var url = HttpUtility.ParseQueryString(uri.Query).Get(QUERY_PARAM);
                 var token = ServiceLocator.Get<IEncryptionService>().Decrypt(url, Environment.MarketPlaceKey, Environment.MarketPlaceIv);

@@ -31,6 +31,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
         private bool isGpsListening;
         private bool isTicketCarFilterIsVisible;
         private bool isSearchingInThisArea;
+        private Task ticketCarFilterTask = Task.CompletedTask;
 
         public bool isFirstLoad;
         public bool animartedCamera;
@@ -247,6 +248,8 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                     }
                 });
             }
+
+            await ticketCarFilterTask;
 
             var filter = new TicketCarFilter()
             {
@@ -468,7 +471,17 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             // finished list.
             var tcs = new TaskCompletionSource<IList<EstablishmentDto>>();
 
-            _ = Task.Run(() => tcs.SetResult(SetupPins(establishments)));
+            _ = Task.Run(() =>
+            {
+                try
+                {
+                    tcs.SetResult(SetupPins(establishments));
+                }
+                catch (Exception)
+                {
+                    tcs.SetResult(new List<EstablishmentDto>());
+                }
+            });
 
             return await tcs.Task;
         }
@@ -503,19 +516,21 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
         {
             View.ShowFilter(filter);
             ServiceLocator.Get<IAnalyticsService>().EstablismentItemTapped();
-            // The ticket-car check runs on a background task, so isTicketCarFilterIsVisible may
-            // still hold its previous value when a search starts right after ShowFilter.
-            _ = Task.Run(() =>
+            // The ticket-car check runs on a background task over copies of the lists, and a
+            // search waits for it before reading isTicketCarFilterIsVisible.
+            var allGroups = productGroups.ToList();
+            var selectedGroups = filteredProductGroups.ToList();
+            ticketCarFilterTask = Task.Run(() =>
                {
-                   var aux = productGroups;
-                   if (filteredProductGroups.Any())
+                   IList<ProductGroupDto> aux = allGroups;
+                   if (selectedGroups.Any())
                    {
                        aux = new List<ProductGroupDto>();
 
-                       productGroups.ToList().ForEach(x =>
+                       allGroups.ForEach(x =>
                         {
                             AnalyticsService.FilterProductMap(x);
-                            if (filteredProductGroups.ToList().Exists(y => y.Identifier == x.Identifier))
+                            if (selectedGroups.Exists(y => y.Identifier == x.Identifier))
                             {
                                 aux.Add(x);
                             }

@@ -128,11 +128,12 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                 {
                     View.SetError(response.ErrorMessage);
                 }
-
-                // Both pops run on every failure, including after the error above is set, leaving
-                // two screens back.
-                await NavigationService.PopAsync();
-                await NavigationService.PopAsync();
+                else
+                {
+                    // Both pops run on every other failure, leaving two screens back.
+                    await NavigationService.PopAsync();
+                    await NavigationService.PopAsync();
+                }
             }
 
             await HudService.HideProgressAsync();

@@ -65,11 +65,10 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
                 contentView = LayoutInflater.From(this).Inflate(Resource.Layout.item_card_configuration, null);
                 var viewHolder = new CardConfigurationItemViewHolder(contentView);
                 contentView.Tag = viewHolder;
-                // The click handler is attached only when the row is first inflated, so it closes
-                // over that first item; it looks the command up by title text so a recycled row
-                // still runs the command of the entry with the same text, and titles are expected
-                // to be unique.
-                viewHolder.ItemView.Click += (s, e) => listAdapter.ItemList.First(x => x.Text == item.Text).Command.Execute();
+                // The click handler is attached only when the row is first inflated; it looks the
+                // command up by the title currently shown in the row so a recycled row runs the
+                // command of the entry it now displays, and titles are expected to be unique.
+                viewHolder.ItemView.Click += (s, e) => listAdapter.ItemList.First(x => x.Text == viewHolder.TitleLabel.Text).Command.Execute();
             }
 
             var holder = (CardConfigurationItemViewHolder)contentView.Tag;
@@ -84,6 +83,10 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
             if (holder.SubListItemView != null && item.SubList != null)
             {
                 LoadOptionList(holder.SubListItemView, item.SubList.ToList());
+            }
+            else
+            {
+                holder.SubListItemView?.RemoveAllViews();
             }
 
             holder.ItemView.SetBackgroundColor(ColorsService.White.ToColor());

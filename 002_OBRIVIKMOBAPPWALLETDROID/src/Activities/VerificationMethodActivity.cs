@@ -76,7 +76,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Activities
 
                 // The lambda captures the foreach variable, and since C# 5 each iteration gets its
                 // own copy, so every card passes its own method DTO rather than the last one.
-                container.Touch += (s, e) => { Container_Touch(method); };
+                container.Touch += (s, e) => { if (e.Event.Action == MotionEventActions.Up) Container_Touch(method); };
 
                 verificationMethodsContainer.AddView(container, containerParams);
             }

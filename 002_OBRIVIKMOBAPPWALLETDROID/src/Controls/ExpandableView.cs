@@ -152,6 +152,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
             animator.AnimationEnd += (s, e) =>
             {
                 IsAnimated = false;
+                Touch -= OnTouchEvent;
                 Touch += OnTouchEvent;
 
                 if (IsExpanded)

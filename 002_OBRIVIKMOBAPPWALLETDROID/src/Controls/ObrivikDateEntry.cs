@@ -410,7 +410,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
             yearEntry.SetRoundDrawable(whiteColor, 10, ColorsService.BaseLighten40.ToColor(), this.Context);
             yearEntry.OnlyDigits();
             yearEntry.SetMaxLength(4);
-            yearEntry.EditorAction += (s, e) => { WalletApplication.CurrentActivity.HideKeyboard(); };
+            yearEntry.EditorAction += (s, e) => { WalletApplication.CurrentActivity.HideKeyboard(); OnEntryFocusChange(yearEntry); };
             // The control's own EditorAction fires only from the year field, with this control as
             // sender, after the keyboard hide handler added above.
             yearEntry.EditorAction += (s, e) => EditorAction?.Invoke(this, EventArgs.Empty);

@@ -80,7 +80,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
 
         public async Task DismissAsync(Action doAfter)
         {
-            if (activity.IsDestroyed)
+            if (activity.IsDestroyed || !IsShowing)
                 return;
 
             NavigationService.IsNavigating = true;

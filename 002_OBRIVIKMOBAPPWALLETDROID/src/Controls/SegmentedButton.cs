@@ -43,7 +43,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
             set { optionList = value;
                 if(IndexSelected != null)
                 {
-                    if(IndexSelected > optionList.Count)
+                    if(IndexSelected >= optionList.Count)
                     {
                         indexSelected = default;
                     }

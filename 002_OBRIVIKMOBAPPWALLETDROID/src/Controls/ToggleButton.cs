@@ -33,14 +33,13 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Controls
         public event EventHandler<EventArgs> CheckedChanged;
 
         /// <summary>
-        /// The checked value is assigned after the chained constructor has already picked and
-        /// started the background animation, so the drawable shown can disagree with Checked until
-        /// the next change.
+        /// The checked value is applied after the chained constructor has already picked and
+        /// started the background animation, so the animation is switched to match Checked.
         /// </summary>
         public ToggleButton(Context context, bool isChecked)
             : this(context)
         {
-            this.isChecked = isChecked;
+            this.Checked = isChecked;
         }
 
         public ToggleButton(Context context) : base(context)

@@ -1027,7 +1027,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID
 
             // Asset check first, so an SVG with the same name takes precedence over a drawable
             // resource.
-            var svgName = await image.GetSvgNameIfExistAsync().ConfigureAwait(false);
+            var svgName = await image.GetSvgNameIfExistAsync().ConfigureAwait(true);
             if (svgName != null)
             {
                 imageView.SetDrawableFromSvg(svgName);

@@ -126,6 +126,7 @@ namespace AndroidX.Fragment.App
                     Dialog.SetContentView(view);
                 Dialog.SetCancelable(cancelable);
                 var dialog = Dialog;
+                dialog.CancelEvent += (s, e) => OnCancel(dialog);
                 dialog.DismissEvent += (s, e) =>
                 {
                     if (FragmentManager == null)
@@ -144,6 +145,10 @@ namespace AndroidX.Fragment.App
         public virtual void Dismiss() => Dialog?.Dismiss();
 
         public virtual void OnDismiss(Android.Content.IDialogInterface dialog)
+        {
+        }
+
+        public virtual void OnCancel(Android.Content.IDialogInterface dialog)
         {
         }
     }

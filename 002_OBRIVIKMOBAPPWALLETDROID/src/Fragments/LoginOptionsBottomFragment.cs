@@ -48,5 +48,13 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Fragments
             Tcs = null;
             Dismiss();
         }
+
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            // No option was chosen: the caller runs neither command and the sign-in form stays.
+            Tcs?.TrySetResult(UserExecuteOperation.Login);
+            Tcs = null;
+        }
     }
 }

@@ -25,7 +25,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Fragments
 
         /// <summary>
         /// Parameterless constructor lets the system recreate the fragment; fields are then filled
-        /// from the saved bundle in OnCreateView.
+        /// from the saved bundle in OnCreate.
         /// </summary>
         public TutorialFragment() { }
         public TutorialFragment(string instructions, string number, ItemList data)
@@ -33,6 +33,19 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Fragments
             this.instructions = instructions;
             this.number = number;
             this.data = data;
+        }
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            if (!(savedInstanceState is null))
+            {
+                instructions = savedInstanceState.GetString("instructions");
+                number = savedInstanceState.GetString("number");
+                data = new ItemList();
+                data.Text = savedInstanceState.GetString("Text");
+                data.ImageName = savedInstanceState.GetString("ImageName");
+            }
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -98,8 +111,8 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Fragments
                 outState.PutString("number", number);
                 // data must be set here; a fragment built with the parameterless constructor and
                 // never restored has null data.
-                outState.PutString("Text", data.Text);
-                outState.PutString("ImageName", data.ImageName);
+                outState.PutString("Text", data?.Text);
+                outState.PutString("ImageName", data?.ImageName);
             }
         }
     }

@@ -76,9 +76,10 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Helpers
             // no-plastic balance error, activation for an inactive digital card, otherwise retry.
             holder.ErrorButton.Click += (s, e) => 
             {
-                // GetCardTapped can return null when no card's mask matches the label, and dto is
-                // dereferenced right away.
+                // GetCardTapped can return null when no card's mask matches the label, and the
+                // tap is then ignored.
                 CardDto dto = this.GetCardTapped(holder);
+                if (dto == null) return;
 
                 if (dto.ErrorType == ApiResponseType.NoPlasticLessBalance)
                 {

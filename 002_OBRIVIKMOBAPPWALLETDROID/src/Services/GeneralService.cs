@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -222,9 +223,14 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
 
         private static string GetIpAddress()
         {
-            var addresses = Dns.GetHostAddresses(Dns.GetHostName());
-            // This returns the first resolved address of either family, or empty when none are
-            // found.
+            var addresses = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus == OperationalStatus.Up)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .Select(u => u.Address)
+                .Where(a => !IPAddress.IsLoopback(a))
+                .ToArray();
+            // This returns the first non-loopback interface address of either family, or empty
+            // when none are found.
             return addresses != null && addresses.Any() && addresses.First() != null ?
                    addresses.First().ToString() : string.Empty;
         }

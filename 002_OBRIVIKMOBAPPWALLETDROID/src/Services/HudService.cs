@@ -85,8 +85,8 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
             try
             {
                 // The dialog is dismissed only if it is showing and its activity is still alive.
-                // Otherwise the field stays set, and a later ShowProgressAsync will not create a
-                // new dialog.
+                // Otherwise the field is cleared without dismissing, so a later ShowProgressAsync
+                // creates a new dialog.
                 if (progressDialog != null && progressDialog.IsShowing && !activityLauncher.IsDestroyed)
                 {
                     var tcs = new TaskCompletionSource<bool>();
@@ -98,6 +98,10 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
                     // this hide still sees the old dialog until it is really gone.
                     await tcs.Task.ConfigureAwait(false);
 
+                    progressDialog = null;
+                }
+                else
+                {
                     progressDialog = null;
                 }
             }
@@ -159,6 +163,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
                 opcionButtonAction?.Invoke();
                 
                 await dialog.DismissAsync().ConfigureAwait(false);
+                tcs.SetResult(true);
             });
 
             Controls.ObrivikButton acceptButton = dialog.FindViewById<Controls.ObrivikButton>(Resource.Id.acceptButton);

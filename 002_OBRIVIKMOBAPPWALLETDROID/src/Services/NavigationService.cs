@@ -24,6 +24,11 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
         private string prevViewModelType;
 
         /// <summary>
+        /// View models below the current one, oldest first.
+        /// </summary>
+        private readonly List<string> viewModelHistory = new List<string>();
+
+        /// <summary>
         /// View models shown with a fade transition on push and on pop.
         /// </summary>
         private readonly List<string> fades;
@@ -108,12 +113,13 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
                 // forgotten and there is no previous view model to return to.
                 WalletApplication.NavigationStack.Clear();
                 NavParamsDic.Clear();
+                viewModelHistory.Clear();
                 prevViewModelType = null;
             }
             else
             {
-                // Only one level of history is kept, so after two pops CurrentViewModelType no
-                // longer matches the screen shown.
+                // Every earlier view model is kept, so CurrentViewModelType follows each pop.
+                viewModelHistory.Add(CurrentViewModelType);
                 prevViewModelType = CurrentViewModelType;
             }
 
@@ -160,6 +166,11 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
 
             // Only restored once the closing activity reports it has been destroyed.
             CurrentViewModelType = prevViewModelType;
+            if (viewModelHistory.Count > 0)
+            {
+                viewModelHistory.RemoveAt(viewModelHistory.Count - 1);
+            }
+            prevViewModelType = viewModelHistory.Count > 0 ? viewModelHistory[viewModelHistory.Count - 1] : null;
             _ = NavigationDelayAsync();//Don't await, just wait in background and set flag to false
         }
 

@@ -39,9 +39,8 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
         public string Get(string defaultValue, [CallerMemberName] string key = null)
         {
             var savedData = sharedPreferences.GetString(key, defaultValue);
-            // A stored value equal to the default cannot be told apart from a missing key, so in
-            // that case the older store is read as well.
-            if (savedData == defaultValue && HasPreviousData)
+            // Only a key missing from this store is read from the older store.
+            if (!sharedPreferences.Contains(key) && HasPreviousData)
             {
                 savedData = previousPreferences.GetString(key, defaultValue);
             }
@@ -51,7 +50,7 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
         public bool Get(bool defaultValue, [CallerMemberName] string key = null)
         {
             var savedData = sharedPreferences.GetBoolean(key, defaultValue);
-            if (savedData == defaultValue && HasPreviousData)
+            if (!sharedPreferences.Contains(key) && HasPreviousData)
             {
                 savedData = previousPreferences.GetBoolean(key, defaultValue);
             }

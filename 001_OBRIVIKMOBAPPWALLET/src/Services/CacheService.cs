@@ -141,8 +141,15 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
             Task.Run(() =>
             {
-                CachedCards = cache;
-                tcs.SetResult(false);
+                try
+                {
+                    CachedCards = cache;
+                    tcs.SetResult(false);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             await tcs.Task;
         }

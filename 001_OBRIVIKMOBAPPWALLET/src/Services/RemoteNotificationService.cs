@@ -183,8 +183,15 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             var tcs = new TaskCompletionSource<bool>();
             Task.Run(() =>
             {
-                ServiceLocator.Get<IPreferencesService>().Set(this.notifications, NOTIFICATIONS);
-                tcs.SetResult(false);
+                try
+                {
+                    ServiceLocator.Get<IPreferencesService>().Set(this.notifications, NOTIFICATIONS);
+                    tcs.SetResult(false);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             await tcs.Task;
         }
@@ -211,13 +218,20 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             var tcs = new TaskCompletionSource<bool>();
             Task.Run(() =>
             {
-                var key = string.Format(NOTIFICATION_FORMAT, notification.Identifier);
-                ServiceLocator.Get<IPreferencesService>().Set(true, key);
+                try
+                {
+                    var key = string.Format(NOTIFICATION_FORMAT, notification.Identifier);
+                    ServiceLocator.Get<IPreferencesService>().Set(true, key);
 
-                // Recomputed after marking so HasNew clears once the last unseen notification is
-                // marked.
-                this.CheckHasNew();
-                tcs.SetResult(false);
+                    // Recomputed after marking so HasNew clears once the last unseen notification
+                    // is marked.
+                    this.CheckHasNew();
+                    tcs.SetResult(false);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             await tcs.Task;
         }

@@ -59,7 +59,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Jobs 35, 25 and 27: More and its menus, log out, profile, set a password
+        #region More and its menus, log out, profile, set a password
 
         [Fact]
         public void MoreListsTheSectionsAndMyAccountMenuThenLogsOutAfterAsking()
@@ -116,7 +116,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         /// <summary>
         /// leo.park signs in with Apple: no password and a plastic-less card, so My account offers only the profile
-        /// and creating a password (job 27), which then signs him in with it.
+        /// and creating a password, which then signs him in with it.
         /// </summary>
         [Fact]
         public void AnAppleAccountCreatesAPasswordFromMyAccount()
@@ -149,7 +149,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Jobs 26, 28 and 29: changes confirmed with the e-mailed code
+        #region Changes confirmed with the e-mailed code
 
         [Fact]
         public void ChangePasswordWithTheEmailedCodeThenSignInWithTheNewOne()
@@ -261,7 +261,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Jobs 30 to 34: rating, chat, legal pages, tutorial and social networks
+        #region Rating, chat, legal pages, tutorial and social networks
 
         [Fact]
         public void FiveStarsAreSentThenTheStoreIsOfferedAndRatingLeavesTheMenu()

@@ -53,7 +53,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Jobs 8 and 12: Home's cards and their detail
+        #region Home's cards and their detail
 
         [Fact]
         public void DetailShowsTheBalanceAndTransactionsOrTheLockOfTheCard()
@@ -80,7 +80,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 9: balance by SMS without a connection
+        #region Balance by SMS without a connection
 
         /// <summary>
         /// The server stops (and this machine has no internet for the probe): a refresh keeps the cached cards under
@@ -102,7 +102,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 13: lock and unlock
+        #region Lock and unlock
 
         [Fact]
         public void CardLockedInItsDetailIsUnlockedFromHome()
@@ -123,7 +123,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 11: add a card
+        #region Add a card
 
         [Fact]
         public void CardThatAsksForExpiryAndCvvIsAddedAndItsLandingOpens()
@@ -193,7 +193,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Jobs 10 and 14: reorder and remove
+        #region Reorder and remove
 
         /// <summary>
         /// The last card is dragged to the top in reorder mode. The new order survives a reload from the server; then
@@ -226,7 +226,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 15: cancel a card
+        #region Cancel a card
 
         [Fact]
         public void CancelledCardShowsItsFolio()
@@ -252,7 +252,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 16: activate a card without plastic
+        #region Activate a card without plastic
 
         [Fact]
         public void CardWithoutPlasticIsActivatedWithThePayrollNumber()

@@ -59,7 +59,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 17: turning the dynamic CVV on
+        #region Turning the dynamic CVV on
 
         [Fact]
         public void EnrollingWithTheEmailedCodeFinishesAndOpensTheCvv()
@@ -138,7 +138,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 18: the CVV, its countdown and the enrolled stores
+        #region The CVV, its countdown and the enrolled stores
 
         [Fact]
         public void EnrolledCardShowsTheCvvWithItsCountdownAndTheStores()

@@ -64,7 +64,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 21: where to buy
+        #region Where to buy
 
         [Fact]
         public void TheMapAsksForTheLocationShowsThePinsAroundTheUserAndOpensDirections()
@@ -193,7 +193,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 22: deals
+        #region Deals
 
         [Fact]
         public void DealsOpenTheMarketplaceWithTheEncryptedCardAndLocationAndItsLinksOpenOutside()
@@ -227,7 +227,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Jobs 23 and 24: notifications
+        #region Notifications
 
         [Fact]
         public void ANotificationIsReadItsLinkOpensOutsideAndItIsDeleted()

@@ -56,7 +56,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 5: register a new account
+        #region Register a new account
 
         [Fact]
         public void NewUserRegistersConfirmsTheCodeAndSignsIn()
@@ -152,7 +152,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 6: confirm an unconfirmed account
+        #region Confirm an unconfirmed account
 
         [Fact]
         public void UnconfirmedAccountResendsTheCodeConfirmsAndSignsIn()
@@ -183,7 +183,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 7: recover a forgotten password
+        #region Recover a forgotten password
 
         [Fact]
         public void ForgottenPasswordIsResetWithTheEmailedCode()

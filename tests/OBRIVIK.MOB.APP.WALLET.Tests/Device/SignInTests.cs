@@ -62,7 +62,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 1: e-mail and password
+        #region E-mail and password
 
         [Fact]
         public void SeededUserSignsInAndSeesTheirCards()
@@ -143,7 +143,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 2: the returning user's fingerprint
+        #region The returning user's fingerprint
 
         [Fact]
         public void ReturningUserSignsInWithTheFingerprint()
@@ -181,7 +181,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 3: inactivity lock and expired token
+        #region Inactivity lock and expired token
 
         /// <summary>
         /// The countdown is not waited out: its deadline is moved to now, and the app's own countdown loop signs the
@@ -232,7 +232,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Tests.Device
 
         #endregion
 
-        #region Job 4: Apple and Facebook
+        #region Apple and Facebook
 
         /// <summary>
         /// The in-app browser is sent to Apple's page; that page ends by redirecting to the success address with the

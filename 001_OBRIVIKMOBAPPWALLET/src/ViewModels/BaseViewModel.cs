@@ -386,12 +386,12 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                 // sent.
                 onSuccess?.Invoke(response?.Result?.User);
             }
-            else if (code == 450)
+            else if (code == (int)ErrorCodePassword.ErrorCodeTiedGenerateDay)
             {
                 await HudService.HideProgressAsync();
                 await response?.ShowAlert24hLockedAsync();
             }
-            else if (code == 451)
+            else if (code == (int)ErrorCodePassword.ErrorCodeLockedTime)
             {
                 await HudService.HideProgressAsync();
                 await response?.ShowAlertWithTimmerAsync();

@@ -284,7 +284,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
 
             // 451 means lockout, but the alert is shown only when the server also sent the lockout
             // details.
-            var hasAttemptError = code == 451 && no != null;
+            var hasAttemptError = code == (int)ErrorCodePassword.ErrorCodeLockedTime && no != null;
 
             if (hasAttemptError)
             {
@@ -310,7 +310,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             
             // For 452 and 453 the countdown is cancelled and a resend is allowed at once, so the
             // user can request a fresh code.
-            var hasInvalidCode = code == 452 || code == 453;
+            var hasInvalidCode = code == (int)ErrorCodePassword.ErrorCodeExpired || code == (int)ErrorCodePassword.ErrorCodeInvalid;
             if(hasInvalidCode)
             {
                 //Show message invalid code

@@ -98,7 +98,7 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
                 {
                     // Skips a product already present in the group, so the same product listed
                     // twice in the input is sent once.
-                    if (!resultProductGroup.ProductList.ToList().Exists(zzz => zzz.Identifier == product.Identifier))
+                    if (!resultProductGroup.ProductList.ToList().Exists(item => item.Identifier == product.Identifier))
                     {
                         resultProductGroup.ProductList.Add(product);
                     }

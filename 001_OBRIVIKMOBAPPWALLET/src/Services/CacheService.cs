@@ -141,8 +141,15 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
             Task.Run(() =>
             {
-                CachedCards = cache;
-                tcs.SetResult(false);
+                try
+                {
+                    CachedCards = cache;
+                    tcs.SetResult(false);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             await tcs.Task;
         }
@@ -156,9 +163,16 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             Task.Run(() =>
             {
                 // The per-card entry is keyed by the card number, so a card with a null Value
-                // fails here inside the worker.
-                Preferences.Set(card, card.Value.Number);
-                tcs.SetResult(false);
+                // fails here and the awaiting caller gets the exception.
+                try
+                {
+                    Preferences.Set(card, card.Value.Number);
+                    tcs.SetResult(false);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
             await tcs.Task;
         }

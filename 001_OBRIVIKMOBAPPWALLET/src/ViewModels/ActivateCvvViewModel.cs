@@ -234,7 +234,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                         { ConfirmSecureCodeViewModel.USER_PARAM , user },
                     });
             }
-            else if (response?.Code == "450")
+            else if (response?.Code == TwoFactorAuthErrorType.LockedUser.ToString())
             {
                 Func<Task> actionDownloadApk = () => NavigationService.PopAsync();
 
@@ -247,7 +247,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
                         { AlertViewModel.PARAM_CONTINUE_FUNC, actionDownloadApk }
                     });
             }
-            else if (response?.Code == "451")
+            else if (response?.Code == TwoFactorAuthErrorType.ReintentsUserTimeRemaining.ToString())
             {
                 await response.ShowAlertWithTimmerAsync();
             }

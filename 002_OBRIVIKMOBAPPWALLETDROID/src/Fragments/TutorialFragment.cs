@@ -38,23 +38,6 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            if (!(savedInstanceState is null))
-            {
-                instructions = savedInstanceState.GetString("instructions");
-                number = savedInstanceState.GetString("number");
-                data = new ItemList();
-                data.Text = savedInstanceState.GetString("Text");
-                data.ImageName = savedInstanceState.GetString("ImageName");
-            }
-        }
-
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
-        {
-            if (inflater is null)
-            {
-                return null;
-            }
-
             //Restore the fragment's state here
             if (!(savedInstanceState is null))
             {
@@ -65,6 +48,14 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Fragments
                data = new ItemList();
                data.Text = savedInstanceState.GetString("Text");
                data.ImageName = savedInstanceState.GetString("ImageName");
+            }
+        }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            if (inflater is null)
+            {
+                return null;
             }
 
             var view = inflater.Inflate(Resource.Layout.fragment_tutorial, container, false);

@@ -97,13 +97,9 @@ namespace OBRIVIK.MOB.APP.WALLET.DROID.Services
                     // The field is cleared only after DismissEvent fires, so a show request racing
                     // this hide still sees the old dialog until it is really gone.
                     await tcs.Task.ConfigureAwait(false);
+                }
 
-                    progressDialog = null;
-                }
-                else
-                {
-                    progressDialog = null;
-                }
+                progressDialog = null;
             }
             catch(Exception ex)
             {

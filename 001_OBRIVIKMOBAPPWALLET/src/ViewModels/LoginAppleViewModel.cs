@@ -79,9 +79,8 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             var uri = new Uri(link, UriKind.Absolute);
 
             // The path match is case-insensitive and counts only in the path of a link on the
-            // redirect host. The "data"
-            // query value is decrypted with the marketplace key and IV, then handed to the view to
-            // close the sign-in.
+            // redirect host. The "data" query value is decrypted with the marketplace key and IV,
+            // then handed to the view to close the sign-in.
             if (uri.Host == Environment.LoginAppleRedirectUrl.Host
                 && uri.AbsolutePath.Contains(PATH_SUCCESS, StringComparison.OrdinalIgnoreCase))
             {

@@ -253,7 +253,7 @@ namespace OBRIVIK.MOB.APP.WALLET.ViewModels
             }
             else
             {
-                if (this.username == MockUserApiService.TEST_USER && response.Code == HandleErrorSessionFactory.CODE_REQUIRE_MFA){
+                if (Environment.Environment == EnvironmentType.Mock && this.username == MockUserApiService.TEST_USER && response.Code == HandleErrorSessionFactory.CODE_REQUIRE_MFA){
                     await OnLoginSuccessAsync(response);
 
                    await NavigationService.SetRootAsync("HomeViewModel");

@@ -100,15 +100,21 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             }
 
             this.isReadingNotifications = true;
-            // Storage is read only once per service instance; later calls return the in-memory
-            // list.
-            if (this.notifications == null)
+            try
             {
-                await this.ReadNotificationsAsync();
+                // Storage is read only once per service instance; later calls return the in-memory
+                // list.
+                if (this.notifications == null)
+                {
+                    await this.ReadNotificationsAsync();
                 
-                this.CheckHasNew();
+                    this.CheckHasNew();
+                }
             }
-            this.isReadingNotifications = false;
+            finally
+            {
+                this.isReadingNotifications = false;
+            }
 
             // Returns the shared list itself, so callers that modify it change the cached state.
             return notifications;
@@ -202,10 +208,17 @@ namespace OBRIVIK.MOB.APP.WALLET.Services
             var tcs = new TaskCompletionSource<IList<NotificationDto>>();
             Task.Run(() =>
             {
-                // An empty list is the default, so a first run yields an empty collection, never
-                // null.
-                var data = ServiceLocator.Get<IPreferencesService>().Get(new List<NotificationDto>(), NOTIFICATIONS);
-                tcs.SetResult(data);
+                try
+                {
+                    // An empty list is the default, so a first run yields an empty collection,
+                    // never null.
+                    var data = ServiceLocator.Get<IPreferencesService>().Get(new List<NotificationDto>(), NOTIFICATIONS);
+                    tcs.SetResult(data);
+                }
+                catch (Exception ex)
+                {
+                    tcs.SetException(ex);
+                }
             }).GetAwaiter();
 
             var notifications = await tcs.Task;

@@ -1248,9 +1248,9 @@ namespace OBRIVIK.MOB.APP.WALLET.Helpers
             var environment = ServiceLocator.Get<IEnvironmentService>();
             var serializedJson = JsonConvert.SerializeObject(marketPlace, Formatting.None, jsonSerializerSettings);
             var encyptedData = ServiceLocator.Get<IEncryptionService>().Encrypt(serializedJson, environment.MarketPlaceKey, environment.MarketPlaceIv);
-            // The string returned by Encrypt is Base64-encoded again from its UTF-8 bytes. The
-            // output can contain '+', '/' and '=', and the URL builder inserts it exactly as
-            // returned here.
+            // The string returned by Encrypt is Base64-encoded again from its UTF-8 bytes. Base64
+            // of Base64 text holds only letters, digits and '=' padding, so the URL builder can
+            // insert it exactly as returned here.
             return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(encyptedData));
         }
 
